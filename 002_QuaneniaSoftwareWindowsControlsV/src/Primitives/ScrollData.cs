@@ -1,0 +1,58 @@
+namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Windows;
+    using System.Windows.Controls;
+	
+#if CODE_ANALYSIS
+    [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Justification="Class is instantiated using generic types.")]
+#endif
+	internal class ScrollData {
+
+		public const double LineSize = 16d;		// ScrollData default line size
+		public static readonly int LineDelta = SystemParameters.WheelScrollLines;
+		
+		public bool ZoomedIn;
+		public bool ZoomedOut;
+		
+		public void Clear() {
+			this.Offset = new Point();
+			this.Viewport = this.Extent = new Size();
+			this.Transform = 0;
+		}
+
+		public Point Offset = new Point(0, 0);
+		public Point AppliedOffset = new Point(0, 0);
+		public Size Viewport;
+		public Size Extent;
+		public ScrollViewer ScrollOwner;
+
+		public double Transform;
+
+		public bool CheckValidOffset(Point newOffsetFromProperties) {
+			newOffsetFromProperties.X = QuaneniaSoftware.Windows.Data.MathHelper.Range(newOffsetFromProperties.X, 0, Extent.Width - Viewport.Width);
+			newOffsetFromProperties.Y = QuaneniaSoftware.Windows.Data.MathHelper.Range(newOffsetFromProperties.Y, 0, Extent.Height - Viewport.Height);
+			
+			if (QuaneniaSoftware.Windows.Extensions.PointExtensions.IsEffectivelyEqual(newOffsetFromProperties, Offset)) return false;
+
+			Offset = newOffsetFromProperties;
+			if (ScrollOwner != null) ScrollOwner.InvalidateScrollInfo();
+			
+			return true;
+		}
+
+		public void SetSize(Size newViewport, Size newExtent, Point newOffset) {
+			Offset = newOffset;
+
+			// Quit if nothing has changed since the last update
+			if (QuaneniaSoftware.Windows.Extensions.SizeExtensions.IsEffectivelyEqual(newViewport, Viewport) && QuaneniaSoftware.Windows.Extensions.SizeExtensions.IsEffectivelyEqual(newExtent, Extent) && QuaneniaSoftware.Windows.Extensions.PointExtensions.IsEffectivelyEqual(newOffset, AppliedOffset)) return;
+
+			Viewport = newViewport;
+			Extent = newExtent;
+			AppliedOffset = newOffset;
+			
+			if (ScrollOwner != null) ScrollOwner.InvalidateScrollInfo();
+		}
+	}
+
+}

@@ -1,0 +1,12 @@
+using DiagDataModel;
+using Tester.ApplicationLayers.OBD;
+
+namespace Tester.ApplicationLayers.Ford
+{
+    /// <summary>
+    /// Adds nothing to DTCProviderBase, so all behaviour comes from the base.
+    /// </summary>
+    class FordDTCProvider : DTCProviderBase
+    {
+    }
+}
