@@ -10,7 +10,6 @@ namespace Tester.ApplicationLayers
     /// </summary>
     public abstract class PidProviderBase : ObservableCollection<PID>
     {
-        public delegate void NotifyPidValueChangedHandler(object sender, PidChangedEventArgs e);
         public event NotifyPidValueChangedHandler PidValueChanged;
         public List<string> ecu_adresses;
 
