@@ -507,6 +507,12 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
       firstIndex = index;
     }
+    else
+    {
+      // Already in view: the item starts after the items shown before it
+      for (Int32 index = firstIndex; index < arrangeFrom; ++index)
+        offset += horizontal ? children[index].DesiredSize.Width : children[index].DesiredSize.Height;
+    }
 
     if (horizontal)
     {

@@ -22,12 +22,12 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 		/// <summary>
 		/// Identifies the ItemHeight dependency property
 		/// </summary>
-		public static readonly DependencyProperty ItemHeightProperty = DependencyProperty.Register("ItemHeight", typeof(double), typeof(AnimatedWrapPanel), new FrameworkPropertyMetadata(double.NaN), QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositiveOrNaN);
+		public static readonly DependencyProperty ItemHeightProperty = DependencyProperty.Register("ItemHeight", typeof(double), typeof(AnimatedWrapPanel), new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.AffectsMeasure), QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositiveOrNaN);
 		
 		/// <summary>
 		/// Identifies the ItemWidth dependency property
 		/// </summary>
-		public static readonly DependencyProperty ItemWidthProperty = DependencyProperty.Register("ItemWidth", typeof(double), typeof(AnimatedWrapPanel), new FrameworkPropertyMetadata(double.NaN), QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositiveOrNaN);
+		public static readonly DependencyProperty ItemWidthProperty = DependencyProperty.Register("ItemWidth", typeof(double), typeof(AnimatedWrapPanel), new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.AffectsMeasure), QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositiveOrNaN);
 		
 		/// <summary>
 		/// Identifies the Orientation dependency property.

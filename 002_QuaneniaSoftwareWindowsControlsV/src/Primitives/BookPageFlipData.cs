@@ -56,7 +56,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives
 		public static BookPageFlipData Create(Book book, Corner activeCorner)
 		{
 			if (book == null)
-				throw new ArgumentNullException("activeCorner");
+				throw new ArgumentNullException("book");
 
 			BookPageFlipData result = new BookPageFlipData();
 			result.ActiveCorner = activeCorner;

@@ -51,7 +51,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 
 			double currentMaskWidthFromFarthestSpine;
 			double nearestSpineToMouseWidth;
-			Point constrainedMousePositionFromNearestSpine = flipData.GetEdgeDistanceWithinMask(result.ConstrainedMousePosition);
+			Point constrainedMousePositionFromNearestSpine = flipData.GetPointOnNearestSpine(result.ConstrainedMousePosition);
 			currentMaskWidthFromFarthestSpine = flipData.NearestSpinePoint.DistanceTo(constrainedMousePositionFromNearestSpine);
 			nearestSpineToMouseWidth = flipData.NearestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
 
@@ -59,7 +59,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 				result.ConstrainedMousePosition = constrainedMousePositionFromNearestSpine;
 			}
 
-			constrainedMousePositionFromNearestSpine = flipData.GetSpineDistanceWithinMask(result.ConstrainedMousePosition, frontPageAllowsPastBottom);
+			constrainedMousePositionFromNearestSpine = flipData.GetPointOnFarthestSpine(result.ConstrainedMousePosition, frontPageAllowsPastBottom);
 			currentMaskWidthFromFarthestSpine = flipData.FarthestSpinePoint.DistanceTo(constrainedMousePositionFromNearestSpine);
 			nearestSpineToMouseWidth = flipData.FarthestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
 

@@ -58,8 +58,8 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 		/// </summary>
 		public static double NormalizeRadians(this double value) {
 			// Normalize value to fit between -Pi and Pi.
-			while (value < -Math.PI) value += Math.PI;
-			while (value >= Math.PI) value -= Math.PI;
+			while (value < -Math.PI) value += 2 * Math.PI;
+			while (value >= Math.PI) value -= 2 * Math.PI;
 
 			return value;
 		}

@@ -76,6 +76,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 					uiElement.ClearValue(UIElement.RenderTransformProperty);
 					if (uiElement.RenderTransform != originalTransform.Value) uiElement.RenderTransform = originalTransform.Value;
 					SetOriginalRenderTransform(uiElement, null);
+					SetInnerRenderTransform(uiElement, null);
 				}
 
 			}
