@@ -1867,7 +1867,7 @@ namespace obteNix
 
         private static int LastIndexOfReal(char ch, string str, int startIndex, int endIndex)
         {
-            for (int i = startIndex; i <= endIndex; i++)
+            for (int i = endIndex; i >= startIndex; i--)
             {
                 if (str[i] == ch)
                     return i;
@@ -2914,15 +2914,20 @@ namespace obteNix
                         if (ffinf.CompletePath == null)
                             throw new Exception("XML element <File> on line " + reader.LineNumber + " is missing a 'source' attribute. E.g. <File source=\"C:\\MyFile.txt\" />");
 
+                        // The attributes are read before ReadString, which moves the reader off
+                        // the element.
+                        string strExecuteFlag = reader.GetAttribute("execute");
+                        bool COMRegisterFile = Convert.ToBoolean(reader.GetAttribute("comreg"));
+                        string waitForExit = reader.GetAttribute("waitforexit");
+                        string startStyle = reader.GetAttribute("startstyle");
+                        string commandLine = reader.GetAttribute("commandline");
+
                         // An element with text uses it as the stored name; an empty element takes
                         // the name from the source path.
                         if (!reader.IsEmptyElement)
                             ffinf.Name = reader.ReadString();
                         else
                             ffinf.Name = Path.GetFileName(ffinf.CompletePath);
-
-                        string strExecuteFlag = reader.GetAttribute("execute");
-                        bool COMRegisterFile = Convert.ToBoolean(reader.GetAttribute("comreg"));
 
                         // The extension is the last four characters lowercased, e.g. "Setup.EXE"
                         // gives ".exe". Names shorter than four characters have none and are
@@ -2958,13 +2963,11 @@ namespace obteNix
                             if (ffinf.ExecuteBefore && !rev.InTempFolder(parent))
                                 throw new Exception("Can't execute the XML element <File> on line " + reader.LineNumber + ". Can only execute files before the update takes place if they're in the temporary folder.");
 
-                            string waitForExit = reader.GetAttribute("waitforexit");
-
                             // Waiting for the program to exit is on unless waitforexit is given as
                             // false.
                             ffinf.WaitForExecution = waitForExit == null || Convert.ToBoolean(waitForExit);
 
-                            switch (reader.GetAttribute("startstyle"))
+                            switch (startStyle)
                             {
                                 case null:
                                 case "normal": ffinf.StartStyle = ProcessWindowStyle.Normal; break;
@@ -2975,7 +2978,7 @@ namespace obteNix
                                     throw new Exception("XML element <File> on line " + reader.LineNumber + " has an invalid \"startstyle\". You must use \"normal\", \"minimized\", \"maximized\", or \"hidden\".");
                             }
 
-                            ffinf.CommandLineSwitch = reader.GetAttribute("commandline");
+                            ffinf.CommandLineSwitch = commandLine;
                         }
 
                         if (InsertIntoTree(ffinf, parent, false) == null)

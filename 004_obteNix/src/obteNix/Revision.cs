@@ -260,7 +260,7 @@ namespace obteNix
         /// </summary>
         UndoRedoInfo AddRegistryUndoRedo(RegChange reg)
         {
-            UndoRedoInfo urInfo = new UndoRedoInfo(UpdateType.ObteNix, TreeBased.Registry, this, ParentProject.RegistryTV, reg, null)
+            UndoRedoInfo urInfo = new UndoRedoInfo(1, 2, this, ParentProject.RegistryTV, reg, null)
             {
                 TypeOfChange = NodeTypeOfChange.Add
             };
@@ -272,7 +272,7 @@ namespace obteNix
         /// </summary>
         UndoRedoInfo RenameRegistryUndoRedo(RegChange regCurrent, RegChange regPrevious)
         {
-            UndoRedoInfo urInfo = new UndoRedoInfo(UpdateType.ObteNix, TreeBased.Registry, this, ParentProject.RegistryTV, regCurrent, regPrevious)
+            UndoRedoInfo urInfo = new UndoRedoInfo(1, 2, this, ParentProject.RegistryTV, regCurrent, regPrevious)
             {
                 TypeOfChange = NodeTypeOfChange.Rename
             };
@@ -284,7 +284,7 @@ namespace obteNix
         /// </summary>
         UndoRedoInfo RemoveRegistryUndoRedo(RegChange reg)
         {
-            UndoRedoInfo urInfo = new UndoRedoInfo(UpdateType.ObteNix, TreeBased.Registry, this, ParentProject.RegistryTV, reg, null)
+            UndoRedoInfo urInfo = new UndoRedoInfo(1, 2, this, ParentProject.RegistryTV, reg, null)
             {
                 TypeOfChange = NodeTypeOfChange.Remove
             };
@@ -298,7 +298,7 @@ namespace obteNix
         {
             // A batch is tagged as a rename because it may both replace an existing change and
             // remove the edited node.
-            UndoRedoInfo urInfo = new UndoRedoInfo(UpdateType.ObteNix, TreeBased.Registry, this, ParentProject.RegistryTV, urInfos, null)
+            UndoRedoInfo urInfo = new UndoRedoInfo(1, 2, this, ParentProject.RegistryTV, urInfos, null)
             {
                 TypeOfChange = NodeTypeOfChange.Rename
             };
@@ -564,7 +564,7 @@ namespace obteNix
                 // compared.
                 if (treeChildI == tree.Count)
                 {
-                    if (CompareRegChanges(reg, (RegChange)gList.Nodes[i].Tag) == 0)
+                    if (gList.Nodes[i].Tag is RegChange rc && CompareRegChanges(reg, rc) == 0)
                         return gList.Nodes[i];
                 }
                 else

@@ -58,8 +58,8 @@ namespace obteNix
             SenderDelegate = senderDelegate;
         }
 
-        [DllImport("DeltaCompress.dll", CharSet=CharSet.Unicode)]
-        public static extern void DeltaEncode(DeltaDLLProgress deltaProgress, IsCancelledDelegate isCancelled, string fileOldSource, string fileNewSource, string fileDest, int compressionLevel);
+        public static void DeltaEncode(DeltaDLLProgress deltaProgress, IsCancelledDelegate isCancelled, string fileOldSource, string fileNewSource, string fileDest, int compressionLevel)
+            => DeltaCompress.Encode(deltaProgress, isCancelled, fileOldSource, fileNewSource, fileDest, compressionLevel);
 
         private void SaveUpdateFile(int index)
         {
@@ -147,7 +147,7 @@ namespace obteNix
         {
             try
             {
-                Sender.BeginInvoke(SenderDelegate, 100, false, "Creating server file");
+                Sender.BeginInvoke(SenderDelegate, 100, false, "Creating server file", null);
 
                 for (int i = 0; i < UpdatesFilenames.Length; i++)
                 {
@@ -438,7 +438,7 @@ namespace obteNix
                         break;
                 }
 
-                if (upFile.RegisterCOMDll != COMInstallType.NoRegistration) // is COM dll, or a service
+                if (upFile.RegisterCOMDll != COMRegistration.NoRegistration) // is COM dll, or a service
                 {
                     versChoice.InstallingTo |= InstallingTo.ServiceOrCOMReg;
                 }
@@ -564,7 +564,7 @@ namespace obteNix
                 catch { }
             }
 
-            Sender.BeginInvoke(SenderDelegate, 100, true, "Updates built successfully");
+            Sender.BeginInvoke(SenderDelegate, 100, true, "Updates built successfully", null);
         }
 
         public void Cancel()
@@ -579,7 +579,7 @@ namespace obteNix
 
         private void ReportStatus(string status)
         {
-            Sender.BeginInvoke(SenderDelegate, BuildStepOn * 100 / TotalBuildSteps + (SubStepOn * 100 / TotalSubSteps) / TotalBuildSteps, false, status);
+            Sender.BeginInvoke(SenderDelegate, BuildStepOn * 100 / TotalBuildSteps + (SubStepOn * 100 / TotalSubSteps) / TotalBuildSteps, false, status, null);
         }
 
         private void PatchFileProgress(int percentDone, bool done, bool error)

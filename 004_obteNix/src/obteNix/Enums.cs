@@ -1,0 +1,12 @@
+namespace obteNix
+{
+    /// <summary>What a download site serves: stored as an int in the project file.</summary>
+    public enum MirrorType { Both, Server, Update }
+
+    /// <summary>The site lists; the value is also the undo subsection of the list.</summary>
+    public enum SiteType { Sites = 0, Upload = 2, UpdateAction = 3 }
+
+    public enum ProxyType { DefaultIE = 0, NoProxy, CustomProxy }
+
+    public enum ProductKeyType { Trial }
+}
