@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Permissions;
 using System.Windows;
-using QuaneniaSoftware.Internal.Helpers;
 using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
 using System.Collections;
 using System.Collections.Generic;

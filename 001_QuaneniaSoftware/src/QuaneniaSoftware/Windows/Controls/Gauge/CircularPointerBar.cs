@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Media;
-using QuaneniaSoftware.Internal.Helpers;
 using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
 
 namespace QuaneniaSoftware.Windows.Controls.Gauge {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using QuaneniaSoftware.Windows;
 using QuaneniaSoftware.Windows.Data;
 using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
-using QuaneniaSoftware.Windows.Themes;
 
 namespace QuaneniaSoftware.Windows.Controls.Gauge {
 
@@ -303,7 +302,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				new FrameworkPropertyMetadata(RoundMode.Places, FrameworkPropertyMetadataOptions.AffectsRender));
 				
 			TextFormatProperty = DependencyProperty.Register("TextFormat", typeof(string), typeof(CircularPointerLabel),
-				new FrameworkPropertyMetadata("n0", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(CircularPointerLabel.IsValidTextFormat));
+				new FrameworkPropertyMetadata("{0:n0}", FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(CircularPointerLabel.IsValidTextFormat));
 				
 			TextOrientationProperty = DependencyProperty.Register("TextOrientation", typeof(TextOrientation), typeof(CircularPointerLabel),
 				new FrameworkPropertyMetadata(TextOrientation.Normal, FrameworkPropertyMetadataOptions.AffectsRender));

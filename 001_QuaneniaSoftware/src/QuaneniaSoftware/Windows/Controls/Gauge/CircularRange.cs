@@ -4,7 +4,6 @@ using System.Windows.Media;
 using QuaneniaSoftware.Windows;
 using QuaneniaSoftware.Windows.Data;
 using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
-using QuaneniaSoftware.Windows.Themes;
 
 namespace QuaneniaSoftware.Windows.Controls.Gauge {
 

@@ -6,7 +6,6 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 	using System.Windows.Controls;
 	using System.Windows.Media;
 	using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
-	using QuaneniaSoftware.Windows.Controls.ObjectModel;
 
 	/// <summary>
 	/// Represents a bar-type pointer for a <see cref="LinearGauge"/>.

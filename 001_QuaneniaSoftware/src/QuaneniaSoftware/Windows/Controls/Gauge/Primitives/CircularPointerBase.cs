@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// Identifies the <see cref="PointerDirection"/> dependency property.
         /// </summary>
         public static readonly DependencyProperty PointerDirectionProperty = 
-            DependencyProperty.Register("", 
+            DependencyProperty.Register("PointerDirection", 
             typeof(CircularPointerDirection), 
             typeof(CircularPointerBase), 
                 new FrameworkPropertyMetadata((object)CircularPointerDirection.Normal, FrameworkPropertyMetadataOptions.AffectsRender));
@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// Identifies the <see cref="ValueAngle"/> dependency property.
         /// </summary>
         protected static readonly DependencyProperty ValueAngleProperty = 
-            DependencyProperty.Register("", 
+            DependencyProperty.Register("ValueAngle", 
             typeof(double), 
             typeof(CircularPointerBase), 
                 new FrameworkPropertyMetadata((object)0.0, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(CircularPointerBase.OnValueAnglePropertyValueChanged), 

@@ -379,7 +379,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 				nameof(TextFormat),
 				typeof(String),
 				typeof(CircularTickLabelBase),
-				new FrameworkPropertyMetadata("n", FrameworkPropertyMetadataOptions.AffectsRender), IsValidTextFormat);
+				new FrameworkPropertyMetadata("{0:n}", FrameworkPropertyMetadataOptions.AffectsRender), IsValidTextFormat);
 
 			#endregion
 

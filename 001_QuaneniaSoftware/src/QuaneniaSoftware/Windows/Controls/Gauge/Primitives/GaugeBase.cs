@@ -537,8 +537,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		/// <returns>The <see cref="BitmapSource"/>.</returns>
 		public BitmapSource ToBitmap(double dpiX, double dpiY)
 		{
-			Size desiredSize = this.MeasureCore(new Size(double.PositiveInfinity, double.PositiveInfinity));
-			if ((desiredSize.Width == 0) || (desiredSize.Height == 0))
+			if ((this.ActualWidth == 0) || (this.ActualHeight == 0))
 				return null;
 
 			RenderTargetBitmap bmp = new RenderTargetBitmap((Int32)(this.ActualWidth * dpiX / 96), (Int32)(this.ActualHeight * dpiY / 96), dpiX, dpiY, PixelFormats.Pbgra32);

@@ -48,7 +48,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		/// <summary>
 		/// Identifies the <see cref="TextFormat"/> dependency property.
 		/// </summary>
-		public static readonly DependencyProperty TextFormatProperty = CircularTickLabelBase.TextFormatProperty.AddOwner(typeof(LinearTickLabelBase), new FrameworkPropertyMetadata("G", FrameworkPropertyMetadataOptions.AffectsRender));
+		public static readonly DependencyProperty TextFormatProperty = CircularTickLabelBase.TextFormatProperty.AddOwner(typeof(LinearTickLabelBase), new FrameworkPropertyMetadata("{0:G}", FrameworkPropertyMetadataOptions.AffectsRender));
 
 		/// <summary>
 		/// Gets the values to render in this <see cref="LinearTickBase"/>.
@@ -320,7 +320,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		/// Gets or sets the string format to use for the tick value.
 		/// </summary>
 		/// <value>
-		/// A string that is formatted appropriately for value formatting using <see cref="String.Format(IFormatProvider, String, Object[])"/>.  The default value is "G".
+		/// A string that is formatted appropriately for value formatting using <see cref="String.Format(IFormatProvider, String, Object[])"/>.  The default value is "{0:G}".
 		/// </value>
 		public string TextFormat
 		{

@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// Identifies the <see cref="EndValue"/> dependency property.
         /// </summary>
         public static readonly DependencyProperty EndValueProperty = 
-            DependencyProperty.Register("", 
+            DependencyProperty.Register("EndValue", 
             typeof(double), 
             typeof(RangeBase), 
             new FrameworkPropertyMetadata((double) 0, FrameworkPropertyMetadataOptions.AffectsRender));
@@ -71,7 +71,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// Identifies the <see cref="StartValue"/> dependency property.
         /// </summary>
         public static readonly DependencyProperty StartValueProperty = 
-            DependencyProperty.Register("", 
+            DependencyProperty.Register("StartValue", 
             typeof(double), 
             typeof(RangeBase), 
             new FrameworkPropertyMetadata((double) 0, FrameworkPropertyMetadataOptions.AffectsRender));

@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Internal.Helpers;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Automation;

@@ -1,0 +1,18 @@
+using QuaneniaSoftware.Windows.Controls.Gauge.Primitives;
+
+namespace QuaneniaSoftware.Windows.Controls.Gauge {
+	/// <summary>
+	/// Represents a collection of <see cref="CircularTickBase" /> objects.
+	/// </summary>
+	public class CircularTickCollection : LogicalChildrenCollection<CircularTickBase> {
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="CircularTickCollection"/> class.
+		/// </summary>
+		/// <param name="parent">The <see cref="ILogicalParent"/> that owns the collection.</param>
+		public CircularTickCollection(ILogicalParent parent)
+			: base(parent, true) {}
+
+	}
+
+}
