@@ -54,8 +54,8 @@ namespace Tester
             _provider.InitializeWithPidList(new List<string> { "04", "05", "0C", "0D", "42", "2F" });
             _provider.StartPeriodicMeasurements();
 
-            // The handler is added on every call, so calling this method again subscribes it again
-            // and each reading is then handled more than once.
+            // Removed first, so entering the tab again keeps a single subscription.
+            _provider.PidValueChanged -= provider_PidValueChanged;
             _provider.PidValueChanged += new NotifyPidValueChangedHandler(provider_PidValueChanged);
         }
 

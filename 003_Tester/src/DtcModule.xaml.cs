@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Documents;
-using QuaneniaSoftware.Products.Shared;
 using DiagDataModel;
 using Tester.PrintDocument;
 using Tester.ApplicationLayers;

@@ -211,25 +211,23 @@ namespace Tester
 
 
 
-            List prind_para = new List();
-
-
-            txt_mil.Text = this.IsMil ? "MIL is On." : "MIL is Off."; prind_para.ListItems.Add(new ListItem(new Paragraph(new Run(txt_mil.Text))));
-            txt_dtc.Text = dtc_num == 0 ? "No active trouble codes detected." : dtc_num + " active trouble codes detected."; prind_para.ListItems.Add(new ListItem(new Paragraph(new Run(txt_dtc.Text))));
+            txt_mil.Text = this.IsMil ? "MIL is On." : "MIL is Off."; Tests.ListItems.Add(new ListItem(new Paragraph(new Run(txt_mil.Text))));
+            txt_dtc.Text = dtc_num == 0 ? "No active trouble codes detected." : dtc_num + " active trouble codes detected."; Tests.ListItems.Add(new ListItem(new Paragraph(new Run(txt_dtc.Text))));
 
             // Readiness comes from the first responding ECU only. Bytes 3 to 5 of its raw reply
             // are read by fixed position, so fewer than six bytes throws to the caller.
             string rest = responses.Values.ElementAt(0);
             byte[] result = Utils.StringToByte(rest);
 
-            string resulta = Utils.GetBitsFromByte(Utils.ByteToHex(result[3]));
-            string resultb = Utils.GetBitsFromByte(Utils.ByteToHex(result[4]));
-            string resultc = Utils.GetBitsFromByte(Utils.ByteToHex(result[5]));
+            // Reversed so that the index is the bit number (bit 0 first).
+            string resulta = new string(Utils.GetBitsFromByte(Utils.ByteToHex(result[3])).Reverse().ToArray());
+            string resultb = new string(Utils.GetBitsFromByte(Utils.ByteToHex(result[4])).Reverse().ToArray());
+            string resultc = new string(Utils.GetBitsFromByte(Utils.ByteToHex(result[5])).Reverse().ToArray());
 
 
 
             // In the first byte the low four bits flag availability and the high four flag
-            // incomplete tests; a bit order that put bit 7 first pairs index 0 with index 4.
+            // incomplete tests: bit n pairs with bit n + 4.
             AddToTest("Misfire", resulta[0], resulta[4], Tests);
             AddToTest("Fuel System", resulta[1], resulta[5], Tests);
             AddToTest("Components", resulta[2], resulta[6], Tests);
@@ -262,7 +260,7 @@ namespace Tester
             new_test.Available = bit_available == '1' ? "+" : "-";
             // A set completion bit means the test is not complete, so '0' shows as complete.
             new_test.Complete = bit_complete == '0' ? "+" : "-";
-            PrintTests.ListItems.Add(new ListItem(new Paragraph(new Run(test_name + " test" + ((bit_available == '1') ? " is available" : " is not available") + " and " + ((bit_complete == '0') ? " is complete" : " is not complete.")))));
+            PrintTests.ListItems.Add(new ListItem(new Paragraph(new Run(test_name + " test" + ((bit_available == '1') ? " is available" : " is not available") + " and " + ((bit_complete == '0') ? "is complete" : "is not complete.")))));
             this.datagrid_pids.Items.Add(new_test);
 
         }

@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using QuaneniaSoftware.Products.Shared;
 using QuaneniaSoftware.Windows.Controls.Docking;
 using DiagInterfaces;
 using DiagDataModel;
 using Shared;
 using Tester.PrintDocument;
 using System.Drawing.Imaging;
-using AutomaticUpdaterWPF;
 using Tester.ApplicationLayers;
 using Tester.ApplicationLayers.OBD;
 
@@ -117,22 +115,29 @@ namespace Tester
 
         /// <summary>
         /// Blocks are added in this order: vehicle info, then trouble codes; each report gives its
-        /// first and last block.
+        /// first and last block, and a report not read yet gives none.
         /// </summary>
         private void PrintClick(object sender, RoutedEventArgs e)
         {
             IsPrinting = true;
+            try
+            {
+                // Adding a block to another document removes it from its report, so a second print
+                // needs those reports built again.
+                ActivePrintContext = new FlowDocument();
+                foreach (Block block in new[] { InitWindow.Instance.report.Blocks.FirstBlock, InitWindow.Instance.report.Blocks.LastBlock,
+                                                DTCModule.Instance.report.Blocks.FirstBlock, DTCModule.Instance.report.Blocks.LastBlock })
+                {
+                    if (block != null)
+                        ActivePrintContext.Blocks.Add(block);
+                }
 
-            // Adding a block to another document removes it from its report, so a second print
-            // needs those reports built again.
-            ActivePrintContext.Blocks.Add(InitWindow.Instance.report.Blocks.FirstBlock);
-            ActivePrintContext.Blocks.Add(InitWindow.Instance.report.Blocks.LastBlock);
-
-            ActivePrintContext.Blocks.Add(DTCModule.Instance.report.Blocks.FirstBlock);
-            ActivePrintContext.Blocks.Add(DTCModule.Instance.report.Blocks.LastBlock);
-
-            Reporting.PrintFlowDocument(ActivePrintContext);
-            IsPrinting = false;
+                Reporting.PrintFlowDocument(ActivePrintContext);
+            }
+            finally
+            {
+                IsPrinting = false;
+            }
         }
 
         private void userControl_Loaded(object sender, RoutedEventArgs e)

@@ -33,7 +33,7 @@ namespace Tester
         void CurrentDomain_UnhandledException(object sender, System.UnhandledExceptionEventArgs e)
         {
             // This only logs. The process still ends when IsTerminating is true.
-            logger.Log(LogLevel.Error, string.Format("UnhandledException! sender:{0}, Exception:{1}, StackTrace:\n{2}", sender, e.ExceptionObject, e.IsTerminating));
+            logger.Log(LogLevel.Error, string.Format("UnhandledException! sender:{0}, Exception:{1}, IsTerminating: {2}", sender, e.ExceptionObject, e.IsTerminating));
         }
 
         void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -22,7 +22,7 @@ namespace Shared
                 WebClient web_client = new WebClient();
                 // A download failure is swallowed so the page still opens offline with the local
                 // copy.
-                web_client.DownloadFile("http://diag.vendor.example/start.html", @".\Resources\CompanyInfo.html");
+                web_client.DownloadFile("http://diag.vendor.example/start.html", System.IO.Path.Combine(ResourceFolder(), "CompanyInfo.html"));
             }
             catch  
             {
@@ -30,13 +30,27 @@ namespace Shared
             }
             // The path is built from the folder of the executing assembly, so the page loads
             // regardless of the working directory. It is navigated again on Loaded.
-            web_browser.Navigate(new Uri(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName)) + "\\Resources\\Company Info.mht");
+            web_browser.Navigate(StartPageUri());
         }
 
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {            
-            web_browser.Navigate(new Uri(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName)) + "\\Resources\\Company Info.mht");            
+            web_browser.Navigate(StartPageUri());            
+        }
+
+        private static string ResourceFolder()
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName), "Resources");
+        }
+
+        /// <summary>
+        /// The downloaded page when there is one, else the local copy.
+        /// </summary>
+        private static Uri StartPageUri()
+        {
+            var downloaded = new FileInfo(System.IO.Path.Combine(ResourceFolder(), "CompanyInfo.html"));
+            return new Uri(downloaded.Exists && downloaded.Length > 0 ? downloaded.FullName : System.IO.Path.Combine(ResourceFolder(), "Company Info.mht"));
         }
     }
 }
