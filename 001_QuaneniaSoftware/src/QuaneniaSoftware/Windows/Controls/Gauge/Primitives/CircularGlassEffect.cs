@@ -96,19 +96,19 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 			if ((circularGlassType == CircularGlassType.Circular) || (circularGlassType == CircularGlassType.CircularGear) ||
 				(circularGlassType == CircularGlassType.Fan) || (circularGlassType == CircularGlassType.Semicircular)) {
-				Brush lowerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0F), ColorHelper.AdjustColor(Colors.White, 0.5F), (LinearGradientType)3);
+				Brush lowerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0F), ColorHelper.AdjustColor(Colors.White, 0.5F), LinearGradientType.BottomLeftToTopRight);
 				lowerBrush.Opacity = 0.30;
 				if (lowerBrush.CanFreeze) lowerBrush.Freeze();
 				geometry = GeometryFactory.GetGeometry(new ArcGeometry(point, radius * 0.9, radius * 0.82, radius * 0.9, radius * 0.85, 293, 15));
 				drawingContext.DrawGeometry(lowerBrush, null, geometry);
 
-				Brush middleBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0.5F), ColorHelper.AdjustColor(Colors.White, 0.7F), (LinearGradientType)5);
+				Brush middleBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0.5F), ColorHelper.AdjustColor(Colors.White, 0.7F), LinearGradientType.TopLeftToBottomRight);
 				middleBrush.Opacity = 0.30;
 				if (middleBrush.CanFreeze) middleBrush.Freeze();
 				geometry = GeometryFactory.GetGeometry(new ArcGeometry(point, radius * 0.9, radius * 0.85, radius * 0.9, radius * 0.85, 310, 5));
 				drawingContext.DrawGeometry(middleBrush, null, geometry);
 
-				Brush upperBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0.7F), ColorHelper.AdjustColor(Colors.White, 0.9F), (LinearGradientType)5);
+				Brush upperBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.AdjustColor(Colors.White, 0.7F), ColorHelper.AdjustColor(Colors.White, 0.9F), LinearGradientType.TopLeftToBottomRight);
 				upperBrush.Opacity = 0.30;
 				if (upperBrush.CanFreeze) upperBrush.Freeze();
 				geometry = GeometryFactory.GetGeometry(new ArcGeometry(point, radius * 0.9, radius * 0.87, radius * 0.9, radius * 0.87, 318, 3));
