@@ -13,6 +13,7 @@ using Tester.PrintDocument;
 using System.Drawing.Imaging;
 using Tester.ApplicationLayers;
 using Tester.ApplicationLayers.OBD;
+using Tester.ApplicationLayers.Ford;
 
 namespace Tester
 {
@@ -105,6 +106,17 @@ namespace Tester
         {
             var updaterWnd = new UpdateMenu();
             updaterWnd.Show();
+        }
+
+        /// <summary>
+        /// Switches to the multi-vehicle manager; polling is stopped first, because replacing the
+        /// tabs raises no tab change that would stop it.
+        /// </summary>
+        private void menu_multivehicle_Click(object sender, RoutedEventArgs e)
+        {
+            OBDPidProvider.Instance.StopPeriodicMeasurements();
+            _manager = FordManager.Instance;
+            _manager.LoadModel();
         }
 
         private void menu_options_Click(object sender, RoutedEventArgs e)

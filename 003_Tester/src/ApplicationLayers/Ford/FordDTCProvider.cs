@@ -4,9 +4,9 @@ using Tester.ApplicationLayers.OBD;
 namespace Tester.ApplicationLayers.Ford
 {
     /// <summary>
-    /// Adds nothing to DTCProviderBase, so all behaviour comes from the base.
+    /// Adds nothing to OBDDTCProvider, so all behaviour comes from the base.
     /// </summary>
-    class FordDTCProvider : DTCProviderBase
+    class FordDTCProvider : OBDDTCProvider
     {
     }
 }

@@ -9,7 +9,6 @@ using Net.SourceForge.Koogra.Excel;
 using Tester.UI;
 using DiagInterfaces;
 using Tester.ApplicationLayers.OBD;
-using Tester.Framework;
 using QuaneniaSoftware.Windows.Controls.Docking;
 using System.Windows.Media.Imaging;
 
@@ -117,11 +116,9 @@ namespace Tester.ApplicationLayers.Ford
         private void InitStartPage()
         {
             _start_page = MultiVehicleStartPage.GetInstance(this);
-            DocumentWindow start_page_doc = new DocumentWindow(MainControl.Instance.dockSite, "", "Select Vehicle", new BitmapImage(new Uri("/Resources/Images/TextDocument16.png", UriKind.Relative)), _start_page);
             Dictionary<string, object> tab = new Dictionary<string, object>();
-            tab.Add("Start Page", start_page_doc);
+            tab.Add("Start Page", _start_page);
             MainControl.Instance.SetTabs(tab);
-            start_page_doc.Focus();
         }
 
         /// <summary>
@@ -210,9 +207,7 @@ namespace Tester.ApplicationLayers.Ford
                 Worksheet sheet = book.Sheets.GetByName(spec.sheet);
                 
 
-                // Starts one row before pid_min_row, so the row numbers in the model are treated
-                // as one-based here while the DTC loader uses them as they stand.
-                for (int i = spec.pid_min_row - 1; i <= spec.pid_max_row; i++)
+                for (int i = spec.pid_min_row; i <= spec.pid_max_row; i++)
                 {
                     try
                     {
