@@ -10,3 +10,9 @@ namespace obteNix
 
     public enum ProductKeyType { Trial }
 }
+
+namespace obteNix
+{
+    /// <summary>The work the editor runs in the background.</summary>
+    public enum AsyncStepOn { Idle, UploadingFiles }
+}

@@ -42,12 +42,21 @@ namespace obteNix
                 if (isSilentBuild)
                 {
                     bool showConsole = cmdArgs["showui"] == null;
+                    bool consoleAttached = showConsole;
 
                     if (showConsole)
                     {
                         //try to attach to parent console
                         //if attached, repeat build info is written to the console
-                        showConsole = AttachConsole(ATTACH_PARENT_PROCESS);
+                        try
+                        {
+                            showConsole = AttachConsole(ATTACH_PARENT_PROCESS);
+                        }
+                        catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+                        {
+                            // no kernel32 (Mono): the console is already the parent's
+                            consoleAttached = false;
+                        }
                     }
 
                     //silently build, show the form (unless an exception occurs)
@@ -60,7 +69,8 @@ namespace obteNix
 
                     if (showConsole)
                     {
-                        FreeConsole();
+                        if (consoleAttached)
+                            FreeConsole();
                         mutex.ReleaseMutex();
 
                         // The exit code is returned only when a console was attached; otherwise

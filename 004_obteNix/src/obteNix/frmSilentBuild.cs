@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using norleVo.Common;
+using obteNix.Properties;
 
 //Non - norleVo Libraries
 using wyDay.Controls;
@@ -14,7 +15,7 @@ namespace obteNix
 {
     /// <summary>
     /// Validates the arguments in the constructor, then builds the client and/or the update in
-    /// OnLoad, reporting errors in the window or on the console.
+    /// OnShown, reporting errors in the window or on the console.
     /// </summary>
     public class frmSilentBuild : Form
     {
@@ -314,7 +315,7 @@ namespace obteNix
             }
         }
 
-        protected override void OnLoad(EventArgs e)
+        protected override void OnShown(EventArgs e)
         {
             // A visible error box means the constructor already reported a failure, so nothing is
             // built.
@@ -366,7 +367,7 @@ namespace obteNix
                 }
             }
 
-            base.OnLoad(e);
+            base.OnShown(e);
         }
 
         void ShowError(string title, string message)
