@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 
 		/// <summary>Gets or sets the <see cref="LedState"/> to use when the boolean value converts to <c>true</c>.</summary>
 		/// <value>The <see cref="LedState"/> to use when the boolean value converts to <c>true</c>.</value>
-		public LedState TrueState { get; set; }
+		public LedState TrueState { get; set; } = LedState.On;
 
 	}
 }

@@ -320,6 +320,15 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		}
 
 		/// <summary>
+		/// Starts the opacity of the current state, blinking included, once the LED is initialized.
+		/// </summary>
+		/// <param name="e">The event data.</param>
+		protected override void OnInitialized(EventArgs e) {
+			base.OnInitialized(e);
+			this.UpdateLedOpacity();
+		}
+
+		/// <summary>
 		/// When overridden in a derived class, participates in rendering operations that are directed by the layout system.
 		/// </summary>
 		/// <param name="drawingContext">The drawing instructions for a specific element. This context is provided to the layout system.</param>

@@ -133,7 +133,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		/// <returns>
 		/// <c>true</c> if the dot is applicable for the specified character; otherwise, <c>false</c>.
 		/// </returns>
-		protected override bool IsDecimalPointOrColon(char c) {
+		protected override bool IsDotOrColon(char c) {
 			switch (c) {
 				case '.':
 				case ':':

@@ -367,7 +367,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 		/// <returns>
 		/// <c>true</c> if the specified character is a separator character; otherwise, <c>false</c>.
 		/// </returns>
-		protected override bool IsSeparatorChar(char character)
+		protected override bool IsDotOrColon(char character)
 		{
 			// This is the same set of characters that DrawCharacter renders as dots and returns
 			// from early.
