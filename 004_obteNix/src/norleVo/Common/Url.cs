@@ -24,11 +24,11 @@ namespace norleVo.Common
                 url = url.Substring(pos + 3);
             }
 
-            // the path starts at the first '/' after the user info
-            int at = url.LastIndexOf('@');
-            int slash = url.IndexOf('/', at + 1);
+            // the path starts at the first '/' (the user info is escaped)
+            int slash = url.IndexOf('/');
             string authority = slash == -1 ? url : url.Substring(0, slash);
             Path = slash == -1 ? string.Empty : Uri.UnescapeDataString(url.Substring(slash));
+            int at = authority.LastIndexOf('@');
 
             if (at != -1)
             {
