@@ -209,7 +209,7 @@ namespace DiagInterfaces
         {
             switch (pid)
             {
-                case 0x04: return 37.5 + 22.5 * Math.Sin(_tick * 0.07);
+                case 0x04: return 37.5 + 22 * Math.Sin(_tick * 0.07);
                 case 0x05: return Math.Min(90, 20 + _tick * 0.5);
                 case 0x0C: return 1900 + 1100 * Math.Sin(_tick * 0.1);
                 case 0x0D: return 60 + 60 * Math.Sin(_tick * 0.05);
