@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using norleVo.Common;
@@ -18,7 +19,8 @@ namespace obteNix.Tests
         {
             lock (Sync)
             {
-                if (!languagesLoaded)
+                // frmMain loads them too when no one has yet
+                if (!languagesLoaded && Settings.EnglishLanguage == null)
                     new Settings().LoadLanguages();
                 languagesLoaded = true;
             }
@@ -66,6 +68,28 @@ namespace obteNix.Tests
         public static FileFolderInfo FileInfo(string dir, string name)
         {
             return new FileFolderInfo(name, FileFolderType.File) { CompletePath = Path.Combine(dir, name) };
+        }
+
+        /// <summary>The editor opened on a file, shown and laid out.</summary>
+        public static frmMain OpenEditor(string file)
+        {
+            LoadLanguages();
+            frmMain form = new frmMain(new[] { file });
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        /// <summary>Runs a private event handler of the form.</summary>
+        public static void Handler(object form, string name, object sender = null, EventArgs e = null)
+        {
+            form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new[] { sender, e ?? EventArgs.Empty });
+            Application.DoEvents();
         }
 
         /// <summary>Pumps messages until the condition holds or the time is up.</summary>

@@ -781,7 +781,7 @@ namespace obteNix
 
             // An edit that leaves the change identical adds nothing, which avoids a no-op entry.
             if (!CurrentRevision.AreRegChangesEqual(rcNew, rcOriginal))
-                CurrentRevision.AddRegistryMod(rcNew, treeRegistry.SelectedNode, true);
+                CurrentRevision.AddRegistryMod(rcNew, sender is RegChange ? CurrentRevision.SelectedRegistry : treeRegistry.SelectedNode, true);
 
             if (sender == null || sender.GetType() != typeof(RegChange))
                 EndRegEdit();
@@ -1509,16 +1509,318 @@ namespace obteNix
         {
             Font = SystemFonts.MessageBoxFont;
 
-            // the languages are loaded once, before any Project is made
+            // the languages are loaded once per process, before any Project is made
             settings = new Settings();
             settings.LoadSettings();
-            settings.LoadLanguages();
+            if (Settings.EnglishLanguage == null)
+                settings.LoadLanguages();
 
-            errorContainer = new ErrorPopup();
+            errorContainer = new ErrorPopup { Dock = DockStyle.Bottom, Height = 100, Visible = false };
             ftpClient = new EnterpriseDT.Net.Ftp.FTPClient();
             uploader = new FileUploader();
 
-            CurrentProject = new Project(treeRegistry, '*');
+            InitializeComponent();
+
+            LoadProject(args.Length > 0 ? args[0] : null);
+        }
+
+        /// <summary>
+        /// Creates the controls the handlers use: the menus, the registry, upload and files
+        /// pages, and the status panel with the error list above it.
+        /// </summary>
+        void InitializeComponent()
+        {
+            Text = "obteNix";
+            ClientSize = new Size(705, 560);
+
+            mnuOpenProject = new MenuItem("&Open...", mnuOpenProject_Click);
+            mnuSave = new MenuItem("&Save", mnuSave_Click);
+            menuItem16 = new MenuItem("-");
+            mnuExit = new MenuItem("E&xit", mnuExit_Click);
+            mnuFile = new MenuItem("&File", new[] { mnuOpenProject, mnuSave, menuItem16, mnuExit });
+            mnuUndo = new MenuItem("&Undo", mnuUndo_Click);
+            mnuRedo = new MenuItem("&Redo", mnuRedo_Click);
+            mnuEdit = new MenuItem("&Edit", new[] { mnuUndo, mnuRedo });
+            mainMenu = new MainMenu(new[] { mnuFile, mnuEdit });
+            Menu = mainMenu;
+
+            // docked from the last added: the status panel at the bottom, the errors above it
+            TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+            Controls.Add(tabs);
+            Controls.Add(errorContainer);
+            statusPanel = new wyDay.Controls.StatusPanel { Dock = DockStyle.Bottom, Height = 30, Visible = false };
+            Controls.Add(statusPanel);
+            progress = new wyDay.Controls.Windows7ProgressBar { ContainerControl = this, ShowInTaskbar = true, Dock = DockStyle.Right, Width = 180 };
+            btnCancelWorkQue = new Button { Text = "Cancel", Dock = DockStyle.Right };
+            btnCancelWorkQue.Click += btnCancelWorkQue_Click;
+            statusPanel.Controls.Add(progress);
+            statusPanel.Controls.Add(btnCancelWorkQue);
+
+            panRegistry = AddPage(tabs, "Registry");
+            panUploadFiles = AddPage(tabs, "Upload");
+            panUpdateFilesFolders = AddPage(tabs, "Files and folders");
+
+            #region registry page
+            regSplit = new SplitContainer { Dock = DockStyle.Fill };
+            panRegistry.Controls.Add(regSplit);
+            regSplit.SplitterDistance = 300;
+
+            Control regTree = regSplit.Panel1;
+            treeRegistry = Place(regTree, new VistaApi.TreeView { HideSelection = false }, 5, 5, regTree.Width - 10, regTree.Height - 45);
+            treeRegistry.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            btnEditRegMod = Place(regTree, new Button { Text = "Edit" }, 5, regTree.Height - 35, 80);
+            btnRemoveRegMod = Place(regTree, new Button { Text = "Remove" }, 90, regTree.Height - 35, 80);
+            btnEditRegMod.Anchor = btnRemoveRegMod.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+
+            slimRegEditor = new wyDay.Controls.SlimBox { Dock = DockStyle.Fill };
+            regSplit.Panel2.Controls.Add(slimRegEditor);
+            int fieldWidth = slimRegEditor.Width - 115;
+            lblRegAction = Place(slimRegEditor, new Label { Text = "Action:" }, 10, 28, 95);
+            comboRegAction = Place(slimRegEditor, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 105, 25, fieldWidth);
+            comboRegAction.Items.AddRange(new object[] { "Create or set value", "Create subkey only", "Delete value", "Delete subkey" });
+            lblBaseKey = Place(slimRegEditor, new Label { Text = "Base key:" }, 10, 58, 95);
+            comboRegBaseKey = Place(slimRegEditor, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 105, 55, fieldWidth);
+            foreach (RegBasekeys basekey in Enum.GetValues(typeof(RegBasekeys)))
+                comboRegBaseKey.Items.Add(basekey.ToString());
+            lblSubKey = Place(slimRegEditor, new Label { Text = "Subkey:" }, 10, 88, 95);
+            txtRegSubKey = Place(slimRegEditor, new wyDay.Controls.PromptedTextBox(), 105, 85, fieldWidth);
+            chkRegIs32Bit = Place(slimRegEditor, new CheckBox { Text = "32-bit key" }, 105, 112, fieldWidth);
+            lblValueName = Place(slimRegEditor, new Label { Text = "Value name:" }, 10, 143, 95);
+            txtRegValueName = Place(slimRegEditor, new TextBox(), 105, 140, fieldWidth);
+            lblValueType = Place(slimRegEditor, new Label { Text = "Value type:" }, 10, 173, 95);
+            comboRegValueType = Place(slimRegEditor, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 105, 170, fieldWidth);
+            comboRegValueType.Items.AddRange(new object[] { "String", "Expandable string", "Multi-string", "Binary (from file)", "DWORD", "QWORD" });
+            lblValueData = Place(slimRegEditor, new Label { Text = "Value data:" }, 10, 203, 95);
+            txtRegValueData = Place(slimRegEditor, new wyDay.Controls.NumericFilterTextBox(), 105, 200, fieldWidth);
+            btnRegBrowse = Place(slimRegEditor, new Button { Text = "Browse...", Visible = false }, 105, txtRegValueData.Bottom + 3, 80);
+            btnAddRegMod = Place(slimRegEditor, new Button { Text = "Add" }, 105, 0, 80);
+            btnApplyRegChange = Place(slimRegEditor, new Button { Text = "Apply" }, 105, 0, 80);
+            btnCancelRegChange = Place(slimRegEditor, new Button { Text = "Cancel" }, 105, 0, 80);
+            foreach (Control c in new Control[] { comboRegAction, comboRegBaseKey, txtRegSubKey, chkRegIs32Bit, txtRegValueName, comboRegValueType, txtRegValueData })
+                c.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            MoveRegistryButtons(txtRegValueData.Bottom);
+
+            mnuNewRegistry = new MenuItem("New registry change", mnuNewRegistry_Click);
+            mnuEditRegistry = new MenuItem("Edit", btnEditRegMod_Click);
+            menuItem2 = new MenuItem("-");
+            mnuExpandSubkey = new MenuItem("Expand", mnuExpandSubkey_Click);
+            menuItem3 = new MenuItem("-");
+            mnuRemoveReg = new MenuItem("Remove", btnRemoveRegMod_Click);
+            mnuRegistry = new ContextMenu(new[] { mnuNewRegistry, mnuEditRegistry, menuItem2, mnuExpandSubkey, menuItem3, mnuRemoveReg });
+
+            treeRegistry.AfterSelect += treeRegistry_AfterSelect;
+            treeRegistry.DoubleClick += treeRegistry_DoubleClick;
+            treeRegistry.KeyDown += treeRegistry_KeyDown;
+            treeRegistry.KeyUp += treeRegistry_KeyUp;
+            treeRegistry.MouseUp += treeRegistry_MouseUp;
+            btnAddRegMod.Click += btnAddRegMod_Click;
+            btnRemoveRegMod.Click += btnRemoveRegMod_Click;
+            btnEditRegMod.Click += btnEditRegMod_Click;
+            btnApplyRegChange.Click += btnApplyRegChange_Click;
+            btnCancelRegChange.Click += btnCancelRegChange_Click;
+            btnRegBrowse.Click += btnRegBrowse_Click;
+            txtRegSubKey.TextChanged += txtReg_TextChanged;
+            txtRegValueName.TextChanged += txtReg_TextChanged;
+            txtRegValueData.TextChanged += txtReg_TextChanged;
+            comboRegBaseKey.SelectedIndexChanged += comboRegBaseKey_SelectedIndexChanged;
+            comboRegValueType.SelectedIndexChanged += comboRegValueType_SelectedIndexChanged;
+            comboRegAction.SelectedIndexChanged += comboRegAction_SelectedIndexChanged;
+            chkRegIs32Bit.CheckedChanged += chkRegIs32Bit_CheckedChanged;
+            comboRegAction.KeyUp += comboRegAction_KeyUp;
+            comboRegBaseKey.KeyUp += comboRegBaseKey_KeyUp;
+            txtRegSubKey.KeyUp += txtRegSubKey_KeyUp;
+            chkRegIs32Bit.KeyUp += chkRegIs32Bit_KeyUp;
+            txtRegValueName.KeyUp += txtRegValueName_KeyUp;
+            comboRegValueType.KeyUp += comboRegValueType_KeyUp;
+            txtRegValueData.KeyUp += txtRegValueData_KeyUp;
+            #endregion
+
+            #region upload page
+            Control up = panUploadFiles;
+            lstFTPUploadSites = Place(up, new VistaApi.TreeView { FullRowSelect = true, ShowLines = false, HideSelection = false }, 10, 10, up.Width - 20, 150);
+            btnNewFTPUploadSite = Place(up, new Button { Text = "New site" }, 10, 165, 90);
+            btnEditFTPUploadSite = Place(up, new Button { Text = "Edit" }, 105, 165, 90);
+            btnRemoveFTPUploadSite = Place(up, new Button { Text = "Remove" }, 200, 165, 90);
+            lblStatusUpload = Place(up, new Label { Text = "Upload the files of the last build to every site:" }, 10, 205, up.Width - 20);
+            btnUploadFiles = Place(up, new wyDay.Controls.SplitButton { Text = "Upload" }, 10, 230, 120);
+            lstFTPUploadSites.Anchor = lblStatusUpload.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+
+            mnuUploadBoth = new MenuItem("Upload the updates and the server file", mnuUpload_Click) { RadioCheck = true, Checked = true };
+            mnuUploadUpdate = new MenuItem("Upload only the updates", mnuUpload_Click) { RadioCheck = true };
+            mnuUploadServer = new MenuItem("Upload only the server file", mnuUpload_Click) { RadioCheck = true };
+            mnuUpload = new ContextMenu(new[] { mnuUploadBoth, mnuUploadUpdate, mnuUploadServer });
+            btnUploadFiles.ContextMenu = mnuUpload;
+
+            mnuAddNewSite = new MenuItem("New site", btnAddNewFTPUploadSite_Click);
+            mnuEditSite = new MenuItem("Edit", btnEditFTPUploadSite_Click);
+            menuItem4 = new MenuItem("-");
+            mnuRemoveSite = new MenuItem("Remove", btnRemoveFTPUploadSite_Click);
+            mnuSites = new ContextMenu(new[] { mnuAddNewSite, mnuEditSite, menuItem4, mnuRemoveSite });
+
+            grpFTP = Place(up, new wyDay.Controls.SlimBox { Visible = false }, 10, 205, up.Width - 20, 150);
+            grpFTP.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            lblFTPAddress = Place(grpFTP, new Label { Text = "Address:" }, 10, 25, 75);
+            txtFTPAddress = Place(grpFTP, new wyDay.Controls.PromptedTextBox(), 85, 22, 240);
+            lblFTPUser = Place(grpFTP, new Label { Text = "Username:" }, 330, 25, 85);
+            txtFTPUsername = Place(grpFTP, new TextBox(), 415, 22, 150);
+            lblFTPDir = Place(grpFTP, new Label { Text = "Directory:" }, 10, 53, 75);
+            txtFTPDirectory = Place(grpFTP, new wyDay.Controls.PromptedTextBox(), 85, 50, 240);
+            lblFTPPass = Place(grpFTP, new Label { Text = "Password:" }, 330, 53, 85);
+            txtFTPPassword = Place(grpFTP, new TextBox { PasswordChar = '*' }, 415, 50, 150);
+            btnFTPConnect = Place(grpFTP, new Button { Text = "Connect" }, 85, 80, 90);
+            btnFTPUp = Place(grpFTP, new Button { Text = "Up", Visible = false }, 180, 80, 60);
+            btnFTPNewFolder = Place(grpFTP, new Button { Text = "New folder", Visible = false }, 245, 80, 90);
+            listFTP = Place(grpFTP, new VistaApi.ListView { Visible = false }, 85, 110, 480, 100);
+            lblFTPConnectedAs = Place(grpFTP, new Label { Visible = false }, 340, 85, 150);
+            btnFTPDisconnect = Place(grpFTP, new Button { Text = "Disconnect", Visible = false }, 485, 80, 80);
+            btnAddFTPUploadSite = Place(grpFTP, new Button { Text = "Add Site" }, 85, 0, 110);
+            btnDiscardFTPUploadSite = Place(grpFTP, new Button { Text = "Cancel" }, 200, 0, 90);
+
+            btnNewFTPUploadSite.Click += btnAddNewFTPUploadSite_Click;
+            btnEditFTPUploadSite.Click += btnEditFTPUploadSite_Click;
+            btnRemoveFTPUploadSite.Click += btnRemoveFTPUploadSite_Click;
+            btnAddFTPUploadSite.Click += btnAddFTPUploadSite_Click;
+            btnDiscardFTPUploadSite.Click += btnCancelFTPUploadSite_Click;
+            btnUploadFiles.Click += btnUploadFiles_Click;
+            lstFTPUploadSites.AfterSelect += lstFTPUploadSites_AfterSelect;
+            lstFTPUploadSites.DoubleClick += lstFTPUploadSites_DoubleClick;
+            lstFTPUploadSites.KeyDown += lstFTPUploadSites_KeyDown;
+            lstFTPUploadSites.KeyUp += lstFTPUploadSites_KeyUp;
+            #endregion
+
+            // FullRowSelect stays off: undo tells the files tree from the site lists by it
+            treeFiles = new VistaApi.TreeView { Dock = DockStyle.Fill, AllowDrop = true, FullRowSelect = false, HideSelection = false };
+            panUpdateFilesFolders.Controls.Add(treeFiles);
+            treeFiles.ItemDrag += treeFiles_ItemDrag;
+            treeFiles.DragEnter += treeFiles_DragEnter;
+            treeFiles.DragLeave += treeFiles_DragLeave;
+            treeFiles.DragOver += treeFiles_DragOver;
+        }
+
+        static wyDay.Controls.FocusContainer AddPage(TabControl tabs, string text)
+        {
+            // sized now, so that the controls placed on the page anchor to its real size
+            TabPage page = new TabPage(text) { Size = tabs.DisplayRectangle.Size };
+            tabs.TabPages.Add(page);
+            wyDay.Controls.FocusContainer panel = new wyDay.Controls.FocusContainer { Dock = DockStyle.Fill };
+            page.Controls.Add(panel);
+            return panel;
+        }
+
+        static T Place<T>(Control parent, T c, int x, int y, int width, int height = -1) where T : Control
+        {
+            c.SetBounds(x, y, width, height < 0 ? c.Height : height);
+            parent.Controls.Add(c);
+            return c;
+        }
+
+        /// <summary>
+        /// Opens the project file (a new project when there is none or it can't be read) and
+        /// shows its registry changes, upload sites and files.
+        /// </summary>
+        void LoadProject(string file)
+        {
+            try
+            {
+                // treeRegistry becomes the project's RegistryTV, which the revisions write to
+                CurrentProject = file != null && File.Exists(file)
+                                     ? new Project(treeRegistry, txtFTPPassword.PasswordChar, file)
+                                     : new Project(treeRegistry, txtFTPPassword.PasswordChar);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Failed to open the project", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                CurrentProject = new Project(treeRegistry, txtFTPPassword.PasswordChar);
+            }
+
+            treeRegistry.Nodes.Clear();
+            lstFTPUploadSites.Nodes.Clear();
+            treeFiles.Nodes.Clear();
+            CurrentProject.CanAddToUndoRedo = false;
+
+            // the same nodes, in the same order, as the lists: inserts use one index for both
+            treeRegistry.Nodes.AddRange(CurrentRevision.RegistryChanges.ToArray());
+            lstFTPUploadSites.Nodes.AddRange(CurrentProject.UploadSites.ToArray());
+            treeFiles.Nodes.AddRange(CurrentRevision.FilesFolders.ToArray());
+
+            comboRegBaseKey.SelectedIndex = CurrentRevision.RegBaseKeyIndex;
+            comboRegAction.SelectedIndex = CurrentRevision.RegActionIndex;
+            comboRegValueType.SelectedIndex = CurrentRevision.RegValueTypeIndex;
+            txtRegSubKey.Text = CurrentRevision.RegSubKey;
+            txtRegValueName.Text = CurrentRevision.RegValueName;
+            txtRegValueData.Text = CurrentRevision.RegValueData;
+            chkRegIs32Bit.Checked = CurrentRevision.RegIs32Bit;
+
+            ShowRegEdit(false);
+            btnApplyRegChange.Visible = btnCancelRegChange.Visible = false;
+            btnEditRegMod.Enabled = btnRemoveRegMod.Enabled = false;
+            HideFTPPanel();
+            statusPanel.Visible = errorContainer.Visible = false;
+
+            // selecting runs AfterSelect, which enables what the selected node allows
+            treeRegistry.SelectedNode = CurrentRevision.SelectedRegistry;
+            lstFTPUploadSites.SelectedNode = CurrentProject.SelectedUploadSite;
+            btnEditFTPUploadSite.Enabled = btnRemoveFTPUploadSite.Enabled = CurrentProject.SelectedUploadSite != null;
+
+            CurrentProject.CanAddToUndoRedo = true;
+        }
+
+        private void mnuOpenProject_Click(object sender, EventArgs e)
+        {
+            using (VistaApi.OpenFileDialog ofd = new VistaApi.OpenFileDialog { Filter = "All Files|*.*" })
+                if (ofd.ShowDialog() == DialogResult.OK)
+                    LoadProject(ofd.FileName);
+        }
+
+        private void mnuSave_Click(object sender, EventArgs e)
+        {
+            if (CurrentProject.Filename != null)
+            {
+                CurrentProject.SaveProject(false);
+                return;
+            }
+
+            using (SaveFileDialog sfd = new SaveFileDialog { Filter = "All Files|*.*" })
+            {
+                if (sfd.ShowDialog() != DialogResult.OK)
+                    return;
+
+                CurrentProject.Filename = sfd.FileName;
+            }
+
+            // the first save makes the signing key
+            CurrentProject.SaveProject(true);
+        }
+
+        private void mnuExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void mnuUndo_Click(object sender, EventArgs e)
+        {
+            if (CurrentProject.CanUndo)
+                CurrentProject.ExecuteUndo();
+        }
+
+        private void mnuRedo_Click(object sender, EventArgs e)
+        {
+            if (CurrentProject.CanRedo)
+                CurrentProject.ExecuteRedo();
+        }
+
+        private void mnuUpload_Click(object sender, EventArgs e)
+        {
+            mnuUploadBoth.Checked = sender == mnuUploadBoth;
+            mnuUploadUpdate.Checked = sender == mnuUploadUpdate;
+            mnuUploadServer.Checked = sender == mnuUploadServer;
+        }
+
+        private void btnCancelWorkQue_Click(object sender, EventArgs e)
+        {
+            // UploadProgress ends a cancelled upload silently
+            uploader.Cancel();
+            statusPanel.Hide();
         }
 
         void IsDraggingFiles(bool dragging)
