@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -118,6 +120,50 @@ namespace obteNix.Tests
                 Handler(form, "mnuUndo_Click");
                 Assert.Same(site, sites.Nodes.Cast<TreeNode>().Single());
                 Assert.Same(site, form.CurrentProject.UploadSites.Single());
+            }
+        }
+
+        static void Drop(frmMain form, TreeView tree, TreeNode on, IDataObject data)
+        {
+            Point at = tree.PointToScreen(new Point(on.Bounds.X + 3, on.Bounds.Y + 3));
+            Handler(form, "treeFiles_DragDrop", tree, new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.All, DragDropEffects.Copy));
+        }
+
+        [Fact]
+        public void DroppedFilesAreAddedAndSavedAndDraggedFoldersMove()
+        {
+            string dir = NewFolder(), drop = Path.Combine(dir, "drop");
+            Project p = MakeProject(dir);
+            Directory.CreateDirectory(Path.Combine(drop, "data"));
+            File.WriteAllText(Path.Combine(drop, "extra.txt"), "x");
+            File.WriteAllText(Path.Combine(drop, "data", "inner.txt"), "y");
+
+            using (frmMain form = OpenEditor(p.Filename))
+            {
+                TreeView tree = Field<TreeView>(form, "treeFiles");
+                ((TabControl)tree.Parent.Parent.Parent).SelectedTab = (TabPage)tree.Parent.Parent;
+                TreeNode program = tree.Nodes[0], desktop = tree.Nodes[1];
+                program.Expand();
+                Application.DoEvents();
+
+                // dropped on a file, they go into its folder
+                Drop(form, tree, program.Nodes[0], new DataObject(DataFormats.FileDrop, new[] { Path.Combine(drop, "extra.txt"), Path.Combine(drop, "data") }));
+                TreeNode data = program.Nodes.Cast<TreeNode>().Single(n => n.Text == "data");
+                Assert.Equal("inner.txt", data.Nodes.Cast<TreeNode>().Single().Text);
+
+                Handler(form, "mnuSave_Click");
+                TreeNode saved = new Project(null, '*', p.Filename).Revisions[0].FilesFolders[0];
+                Assert.Equal(new[] { "data", "app.exe", "extra.txt" }, saved.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(Path.Combine(drop, "extra.txt"), ((FileFolderInfo)saved.Nodes[2].Tag).CompletePath);
+                Assert.Equal(Path.Combine(drop, "data", "inner.txt"), ((FileFolderInfo)saved.Nodes[0].Nodes[0].Tag).CompletePath);
+
+                // onto itself nothing happens; onto another folder it moves there, undoably
+                Drop(form, tree, data, new DataObject(data));
+                Assert.Same(program, data.Parent);
+                Drop(form, tree, desktop, new DataObject(data));
+                Assert.Same(desktop, data.Parent);
+                Handler(form, "mnuUndo_Click");
+                Assert.Same(program, data.Parent);
             }
         }
     }

@@ -487,7 +487,7 @@ namespace obteNix
             if (((FileFolderInfo) ((TreeNode) e.Item).Tag).Type != FileFolderType.File)
             {
                 // collapse the node so it dosn't look dumb as hell
-                treeFiles.SelectedNode.Collapse(true);
+                ((TreeNode)e.Item).Collapse(true);
 
                 // DoDragDrop blocks until the drag ends, and DragEnter and DragOver fire while it
                 // waits. So the flag is raised before the call, and it is already set when the
@@ -636,6 +636,92 @@ namespace obteNix
             }
             else
                 e.Effect = DragDropEffects.Move;
+        }
+
+        /// <summary>
+        /// Moves a dragged folder, or adds dropped shell files and folders, into the folder under
+        /// the pointer (a file's folder when over a file). Both are undoable.
+        /// </summary>
+        private void treeFiles_DragDrop(object sender, DragEventArgs e)
+        {
+            TreeNode target = treeFiles.GetNodeAt(treeFiles.PointToClient(new Point(e.X, e.Y)));
+
+            treeFiles.SetInsertionMark(null, VistaApi.TreeView.InsertType.AfterNode);
+            previousDragOver = null;
+
+            if (target == null)
+                return;
+
+            if (((FileFolderInfo)target.Tag).Type == FileFolderType.File)
+                target = target.Parent;
+
+            if (e.Data.GetDataPresent("System.Windows.Forms.TreeNode"))
+            {
+                TreeNode node = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
+                TreeNode oldParent = node.Parent;
+
+                // not the slot roots, not onto itself, its parent or inside itself, and not
+                // where an equal entry already is
+                if (((FileFolderInfo)node.Tag).Type == FileFolderType.PredefinedFolder || target == oldParent
+                    || FolderHolds(target, (FileFolderInfo)node.Tag))
+                    return;
+
+                for (TreeNode above = target; above != null; above = above.Parent)
+                    if (above == node)
+                        return;
+
+                node.Remove();
+                target.Nodes.Add(node);
+                treeFiles.SelectedNode = node;
+
+                CurrentProject.AddUndo(new UndoRedoInfo(1, 1, CurrentRevision, treeFiles, node, oldParent) { TypeOfChange = NodeTypeOfChange.Move | NodeTypeOfChange.IsLastMod });
+            }
+            else if (e.Data.GetDataPresent(DataFormats.FileDrop))
+            {
+                List<UndoRedoInfo> added = new List<UndoRedoInfo>();
+
+                foreach (string path in (string[])e.Data.GetData(DataFormats.FileDrop))
+                {
+                    TreeNode node = AddDroppedPath(target, path);
+
+                    if (node != null)
+                        added.Add(new UndoRedoInfo(1, 1, CurrentRevision, treeFiles, node, target) { TypeOfChange = NodeTypeOfChange.Add });
+                }
+
+                if (added.Count > 0)
+                    CurrentProject.AddUndo(new UndoRedoInfo(1, 1, CurrentRevision, treeFiles, added, null));
+            }
+        }
+
+        static bool FolderHolds(TreeNode folder, FileFolderInfo info)
+        {
+            foreach (TreeNode tn in folder.Nodes)
+                if (FileFolderInfo.Compare(info, (FileFolderInfo)tn.Tag) == 0)
+                    return true;
+
+            return false;
+        }
+
+        /// <summary>Adds a dropped file, or a folder with its contents; null when the name is already there.</summary>
+        TreeNode AddDroppedPath(TreeNode parent, string path)
+        {
+            path = path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            bool isFolder = Directory.Exists(path);
+            FileFolderInfo info = new FileFolderInfo(Path.GetFileName(path), isFolder ? FileFolderType.Folder : FileFolderType.File);
+
+            if (FolderHolds(parent, info))
+                return null;
+
+            if (!isFolder)
+                info.CompletePath = path;
+
+            TreeNode node = CurrentRevision.AddFileObjectInfo(parent, info);
+
+            if (isFolder)
+                foreach (string child in Directory.GetFileSystemEntries(path))
+                    AddDroppedPath(node, child);
+
+            return node;
         }
 
         #endregion
@@ -1695,6 +1781,7 @@ namespace obteNix
             treeFiles.DragEnter += treeFiles_DragEnter;
             treeFiles.DragLeave += treeFiles_DragLeave;
             treeFiles.DragOver += treeFiles_DragOver;
+            treeFiles.DragDrop += treeFiles_DragDrop;
         }
 
         static wyDay.Controls.FocusContainer AddPage(TabControl tabs, string text)
