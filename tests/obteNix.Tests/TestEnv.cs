@@ -15,6 +15,12 @@ namespace obteNix.Tests
         static readonly object Sync = new object();
         static bool languagesLoaded;
 
+        static TestEnv()
+        {
+            // the editor's settings go to a folder of the tests' own, not the user's
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
+        }
+
         public static void LoadLanguages()
         {
             lock (Sync)
