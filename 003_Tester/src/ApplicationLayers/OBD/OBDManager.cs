@@ -77,15 +77,15 @@ namespace Tester.ApplicationLayers.OBD
                 var currentWindow = (QuaneniaSoftware.Windows.Controls.Docking.DocumentWindow)current;
                 var previousWnd = (QuaneniaSoftware.Windows.Controls.Docking.DocumentWindow)previous;
 
-                if (currentWindow.Title.Equals(LIVE_PARAMS_TITLE))
-                    MeasurementsWindow.Instance.InitMeasurementWnd();
-                else if (currentWindow.Title.Equals(GAUGES_TITLE))
-                    AutomotiveGauge.Instance.OnScreen();
-
                 // Polling is stopped only when leaving live parameters or gauges, because only
                 // those tabs start it.
                 if (previousWnd.Title.Equals(LIVE_PARAMS_TITLE) || previousWnd.Title.Equals(GAUGES_TITLE))
                     OBDPidProvider.Instance.StopPeriodicMeasurements();
+
+                if (currentWindow.Title.Equals(LIVE_PARAMS_TITLE))
+                    MeasurementsWindow.Instance.InitMeasurementWnd();
+                else if (currentWindow.Title.Equals(GAUGES_TITLE))
+                    AutomotiveGauge.Instance.OnScreen();
             }
             catch { }
         }
