@@ -53,11 +53,8 @@ namespace norleVo
                     WriteFiles.WriteDeprecatedString(ms, 0x0C, lang.Filename);
                 }
 
-                foreach (string site in ServerFileSites)
-                    WriteFiles.WriteString(ms, 0x0D, site);
-
-                foreach (string site in ClientServerSites)
-                    WriteFiles.WriteString(ms, 0x0E, site);
+                WriteFiles.WriteStrings(ms, 0x0D, ServerFileSites);
+                WriteFiles.WriteStrings(ms, 0x0E, ClientServerSites);
 
                 WriteFiles.WriteBool(ms, 0x0F, CloseOnSuccess);
                 WriteFiles.WriteDeprecatedString(ms, 0x10, CustomNorleVoTitle);

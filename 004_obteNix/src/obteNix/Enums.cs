@@ -9,10 +9,7 @@ namespace obteNix
     public enum ProxyType { DefaultIE = 0, NoProxy, CustomProxy }
 
     public enum ProductKeyType { Trial }
-}
 
-namespace obteNix
-{
     /// <summary>The work the editor runs in the background.</summary>
     public enum AsyncStepOn { Idle, UploadingFiles }
 }

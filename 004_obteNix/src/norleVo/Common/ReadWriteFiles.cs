@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -40,6 +41,13 @@ namespace norleVo.Common
         public static void WriteString(Stream fs, byte tag, string val)
         {
             WriteByteArray(fs, tag, Encoding.UTF8.GetBytes(val ?? string.Empty));
+        }
+
+        /// <summary>One record with the same tag for each string.</summary>
+        public static void WriteStrings(Stream fs, byte tag, List<string> strings)
+        {
+            foreach (string s in strings)
+                WriteString(fs, tag, s);
         }
 
         /// <summary>Like WriteString, but writes nothing at all for a null or empty string.</summary>

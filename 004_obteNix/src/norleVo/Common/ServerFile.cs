@@ -25,7 +25,7 @@ namespace norleVo.Common
 
                 WriteFiles.WriteDeprecatedString(fs, 0x01, NewVersion);
                 WriteFiles.WriteDeprecatedString(fs, 0x02, MinClientVersion);
-                UpdateDetails.WriteStrings(fs, 0x03, ServerFileSites);
+                WriteFiles.WriteStrings(fs, 0x03, ServerFileSites);
                 WriteFiles.WriteDeprecatedString(fs, 0x04, NoUpdateToLatestLinkText);
                 WriteFiles.WriteDeprecatedString(fs, 0x05, NoUpdateToLatestLinkURL);
 
@@ -35,13 +35,13 @@ namespace norleVo.Common
                     WriteFiles.WriteDeprecatedString(fs, 0x0B, choice.Version);
                     WriteFiles.WriteDeprecatedString(fs, 0x0C, choice.Changes);
                     WriteFiles.WriteBool(fs, 0x0D, choice.RTFChanges);
-                    UpdateDetails.WriteStrings(fs, 0x0E, choice.FileSites);
-                    WriteFiles.WriteByteArray(fs, 0x0F, System.BitConverter.GetBytes(choice.FileSize));
+                    WriteFiles.WriteStrings(fs, 0x0E, choice.FileSites);
+                    WriteFiles.WriteLong(fs, 0x0F, choice.FileSize);
 
                     if (choice.SignedSHA1Hash != null)
                         WriteFiles.WriteByteArray(fs, 0x10, choice.SignedSHA1Hash);
                     else
-                        WriteFiles.WriteByteArray(fs, 0x11, System.BitConverter.GetBytes(choice.Adler32));
+                        WriteFiles.WriteLong(fs, 0x11, choice.Adler32);
 
                     WriteFiles.WriteInt(fs, 0x12, (int)choice.InstallingTo);
 

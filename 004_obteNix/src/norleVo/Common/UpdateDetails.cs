@@ -27,11 +27,11 @@ namespace norleVo.Common
                 foreach (RegChange reg in RegistryModifications)
                     reg.WriteToStream(ms, true);
 
-                WriteStrings(ms, 0x20, ServicesToStop);
-                WriteStrings(ms, 0x21, ServicesToStart);
-                WriteStrings(ms, 0x22, FoldersToDelete);
-                WriteStrings(ms, 0x23, PreviousDesktopShortcuts);
-                WriteStrings(ms, 0x24, PreviousSMenuShortcuts);
+                WriteFiles.WriteStrings(ms, 0x20, ServicesToStop);
+                WriteFiles.WriteStrings(ms, 0x21, ServicesToStart);
+                WriteFiles.WriteStrings(ms, 0x22, FoldersToDelete);
+                WriteFiles.WriteStrings(ms, 0x23, PreviousDesktopShortcuts);
+                WriteFiles.WriteStrings(ms, 0x24, PreviousSMenuShortcuts);
 
                 foreach (ShortcutInfo shortcut in ShortcutInfos)
                     WriteFiles.WriteString(ms, 0x25, shortcut.RelativeOuputPath);
@@ -48,7 +48,7 @@ namespace norleVo.Common
                     WriteFiles.WriteDeprecatedString(ms, 0x46, file.CommandLineArgs);
                     WriteFiles.WriteInt(ms, 0x47, (int)file.ProcessWindowStyle);
                     WriteFiles.WriteInt(ms, 0x48, (int)file.RegisterCOMDll);
-                    WriteFiles.WriteByteArray(ms, 0x49, System.BitConverter.GetBytes(file.NewFileAdler32));
+                    WriteFiles.WriteLong(ms, 0x49, file.NewFileAdler32);
 
                     if (file.IsNETAssembly)
                     {
@@ -62,12 +62,6 @@ namespace norleVo.Common
                 ms.WriteByte(0xFF);
                 return ms.ToArray();
             }
-        }
-
-        internal static void WriteStrings(Stream fs, byte tag, List<string> strings)
-        {
-            foreach (string s in strings)
-                WriteFiles.WriteString(fs, tag, s);
         }
     }
 }
