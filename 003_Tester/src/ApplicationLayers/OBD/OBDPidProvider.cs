@@ -45,13 +45,13 @@ namespace Tester.ApplicationLayers.OBD
                 var responses = Mobydick2600.Instance.GetResponseByEcuAddress(mode + " " + Utils.ByteToHex((byte)range));
                 foreach (var response in responses)
                 {
-                    byte[] bytes = Utils.StringToByte(response.Value);
-                    if (bytes.Length < header + 4)
+                    string bits = Utils.GetBitsFromByte(response.Value);
+                    if (bits.Length < (header + 4) * 8)
                         continue;
                     if (!result.ContainsKey(response.Key))
                         result[response.Key] = new List<string>();
 
-                    string bits = Utils.GetBitsFromByte(Utils.BytesToHex(bytes.Skip(header).Take(4).ToArray()));
+                    bits = bits.Substring(header * 8, 32);
                     for (int k = 0; k < 31; k++)
                     {
                         if (bits[k] == '1')
