@@ -115,6 +115,38 @@ namespace obteNix.Tests
         }
 
         [Fact]
+        public void CancelledBuildIsNotReportedAsBuiltAndLeavesNoUpdates()
+        {
+            string dir = TestEnv.NewFolder();
+            Project p = TestEnv.MakeProject(dir);
+
+            using (Receiver form = new Receiver())
+            {
+                IntPtr handle = form.Handle;
+                UpdateBuilder builder = new UpdateBuilder(form, new Action<int, bool, string, Exception>(form.ShowProgress));
+                builder.Cancel();
+
+                Assert.True(p.BuildUpdate(0, 1, builder));
+                Assert.True(TestEnv.PumpUntil(() => form.Calls.Any(c => (bool)c[1])), "the build never reported done");
+                Assert.NotEqual("Updates built successfully", form.Calls.First(c => (bool)c[1])[2]);
+            }
+
+            Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Updates")));
+        }
+
+        [Fact]
+        public void LanguageFileWithoutItsCultureIsRefused()
+        {
+            TestEnv.LoadLanguages();
+            string file = Path.Combine(TestEnv.NewFolder(), "lang.xml");
+            File.WriteAllText(file, "<Language><Lang>Deutsch</Lang><LangEn>German</LangEn></Language>");
+
+            Assert.Throws<Exception>(() => new Settings().AddLanguage(file, true));
+            File.WriteAllText(file, "<Language><Lang>Deutsch</Lang><LangEn>German</LangEn><Culture>de-DE</Culture></Language>");
+            Assert.Equal("de-DE", new Settings().AddLanguage(file, true).Culture);
+        }
+
+        [Fact]
         public void BuildUpdateReportsAMissingSourceFile()
         {
             string dir = TestEnv.NewFolder();

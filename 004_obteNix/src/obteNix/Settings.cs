@@ -272,9 +272,8 @@ namespace obteNix
         }
 
         /// <summary>
-        /// ReadLanguageInfo's result is always added to CustomLanguages and marked custom. Its
-        /// culture, when present, is added to the per-culture list, not replacing one already
-        /// there.
+        /// A complete ReadLanguageInfo result is added to CustomLanguages and marked custom. Its
+        /// culture is added to the per-culture list, not replacing one already there.
         /// </summary>
         public LanguageInfo AddLanguage(string xmlLocation, bool throwException)
         {
@@ -601,10 +600,10 @@ namespace obteNix
             {
                 try
                 {
-                    if (!string.IsNullOrEmpty(userTemplates[i].OverridesName))
+                    // FindTheme returns 0 when no name matches, so an override naming an unknown
+                    // theme is kept as a user theme rather than merged into the first theme.
+                    if (!string.IsNullOrEmpty(userTemplates[i].OverridesName) && m_Themes.Exists(t => string.Compare(t.Name.Trim(), userTemplates[i].OverridesName.Trim(), true) == 0))
                     {
-                        // FindTheme returns 0 when no name matches, so an override naming an
-                        // unknown theme is merged into the first theme.
                         m_Themes[FindTheme(userTemplates[i].OverridesName)].Merge(userTemplates[i]);
                         userTemplates.Remove(userTemplates[i]);
                         i--;
@@ -714,8 +713,9 @@ namespace obteNix
                     reader.Close();
             }
             
-            // Missing elements leave their fields null on the returned object.
-            return info;
+            // A file missing any of the three values, or failing to parse before they are
+            // found, gives null.
+            return info.EnglishName == null || info.NativeName == null || info.Culture == null ? null : info;
         }
 
         /// <summary>

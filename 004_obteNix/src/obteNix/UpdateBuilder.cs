@@ -386,15 +386,16 @@ namespace obteNix
                         if (canceled)
                             return;
 
+                        // Checked while DeltaPatchRelativePath still names the old source file.
+                        if (errorCreatingDelta)
+                            throw new Exception("Failed to create patch from " + details.UpdateFiles[i].DeltaPatchRelativePath +
+                                " to " + details.UpdateFiles[i].Filename);
+
                         //point the DeltaPatchRelativePath to this newly created patch
                         details.UpdateFiles[i].DeltaPatchRelativePath = Path.Combine(TempDirectory, PatchFileOn.ToString());
                         File.SetLastWriteTime(details.UpdateFiles[i].DeltaPatchRelativePath, File.GetLastWriteTime(details.UpdateFiles[i].Filename));
 
                         PatchFileOn++;
-
-                        if (errorCreatingDelta)
-                            throw new Exception("Failed to create patch from " + details.UpdateFiles[i].DeltaPatchRelativePath +
-                                " to " + details.UpdateFiles[i].Filename);
                      }
                 }
                 SubStepOn++;
@@ -564,7 +565,7 @@ namespace obteNix
                 catch { }
             }
 
-            Sender.BeginInvoke(SenderDelegate, 100, true, "Updates built successfully", null);
+            Sender.BeginInvoke(SenderDelegate, 100, true, canceled ? "Building the updates was cancelled" : "Updates built successfully", null);
         }
 
         public void Cancel()
