@@ -49,8 +49,8 @@ internal class RoundedRectangleShape : GeometryFactory
 			// the path overlaps itself. The fallback shape clamps them instead.
 			figure.StartPoint = new Point(rect.Left + radiusX, rect.Top);
 			figure.Segments.Add(new LineSegment(new Point(rect.Right - radiusX, rect.Top), true));
-			// Counterclockwise arcs between the given points bow the corners outward in screen
-			// coordinates, where y points down.
+			// Counterclockwise arcs between the given points scoop the corners inward in screen
+			// coordinates, where y points down: the clipped corners of the ClippedRectangle types.
 			figure.Segments.Add(new ArcSegment(new Point(rect.Right, rect.Top + radiusY), size, 0d, false, SweepDirection.Counterclockwise, true));
 			figure.Segments.Add(new LineSegment(new Point(rect.Right, rect.Bottom - radiusY), true));
 			figure.Segments.Add(new ArcSegment(new Point(rect.Right - radiusX, rect.Bottom), size, 0d, false, SweepDirection.Counterclockwise, true));

@@ -437,7 +437,7 @@ public class CircularPointerCap : CircularPointerBase
 				double scaleX = rect.Width / bounds.Width;
 				double scaleY = rect.Height / bounds.Height;
 				TransformGroup transformGroup = new TransformGroup();
-				transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, bounds.Width / 2.0, bounds.Height / 2.0));
+				transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, bounds.Left + bounds.Width / 2.0, bounds.Top + bounds.Height / 2.0));
 				transformGroup.Children.Add(new TranslateTransform(num2, num3));
 				drawingContext.PushTransform(transformGroup);
 				try

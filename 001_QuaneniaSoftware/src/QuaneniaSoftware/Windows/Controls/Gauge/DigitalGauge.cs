@@ -513,8 +513,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
         {
             if (this.digitalLabel != null)
             {
-                double left = finalSize.Width / 2d - this.digitalLabel.DesiredSize.Width / 2d;
-                double top = finalSize.Height / 2d - this.digitalLabel.DesiredSize.Height / 2d;
+                Thickness padding = this.CharacterPadding;
+                double left = (finalSize.Width + padding.Left - padding.Right) / 2d - this.digitalLabel.DesiredSize.Width / 2d;
+                double top = (finalSize.Height + padding.Top - padding.Bottom) / 2d - this.digitalLabel.DesiredSize.Height / 2d;
                 this.digitalLabel.Arrange(new Rect(new Point(left, top), this.digitalLabel.DesiredSize));
             }
 

@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		/// Identifies the <see cref="Led.IsLedEffectEnabled"/> dependency property.
 		/// </summary>
 		[SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId = "IsLed")]
-		public static readonly DependencyProperty IsLedEffectEnabledProperty = DependencyProperty.Register("IsLedEffectEnabled", typeof(bool), typeof(GaugeBase), new FrameworkPropertyMetadata(/* defaultValue */ true, FrameworkPropertyMetadataOptions.AffectsRender));
+		public static readonly DependencyProperty IsLedEffectEnabledProperty = DependencyProperty.Register("IsLedEffectEnabled", typeof(bool), typeof(Led), new FrameworkPropertyMetadata(/* defaultValue */ true, FrameworkPropertyMetadataOptions.AffectsRender));
 
 		/// <summary>
 		/// Identifies the <see cref="Led.LedBackground"/> dependency property.
@@ -390,7 +390,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 						customGeometryGroup.Children.Add(geometry);
 						geometry = customGeometryGroup;
 						TransformGroup customGeometryTransformGroup = new TransformGroup();
-						customGeometryTransformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, customGeometryBounds.Width / 2, customGeometryBounds.Height / 2));
+						customGeometryTransformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, customGeometryBounds.Left + customGeometryBounds.Width / 2, customGeometryBounds.Top + customGeometryBounds.Height / 2));
 						customGeometryTransformGroup.Children.Add(new TranslateTransform(translateX, translateY));
 						geometry.Transform = customGeometryTransformGroup;
 					}

@@ -356,7 +356,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 								segmentGeometry = new RectangleGeometry(rect, radius, radius);
 								if (HasDropShadow) QuaneniaSoftware.Windows.Controls.Gauge.ShadowHelper.DrawShadow(drawingContext, segmentGeometry, 2, 2);
 								drawingContext.DrawGeometry(Background, borderPen, segmentGeometry);
-								if (position >= limit) break;
+								if (position + pointerExtent + 2 >= limit) break;
 								position += pointerExtent + 2;
 							}
 						}
@@ -373,7 +373,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 								segmentGeometry = new RectangleGeometry(rect, radius, radius);
 								if (HasDropShadow) QuaneniaSoftware.Windows.Controls.Gauge.ShadowHelper.DrawShadow(drawingContext, segmentGeometry, 2, 2);
 								drawingContext.DrawGeometry(Background, borderPen, segmentGeometry);
-								if (position >= limit) break;
+								if (position + pointerExtent + 2 >= limit) break;
 								position += pointerExtent + 2;
 							}
 						} else {

@@ -210,7 +210,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             if (0d != value) {
               if (((value > min) && (value < max)) 
                 || ((TickVisibility.OnInterval == maximumVisibility) && DoubleHelper.AreNearlyEqual(value, max)) 
-                || ((TickVisibility.OnInterval == minimumVisibility) && DoubleHelper.AreNearlyEqual(value, min))) {
+                || ((TickVisibility.OnInterval == minimumVisibility) && DoubleHelper.AreNearlyEqual(value, min) && (0d != sweep))) {
                 if ((value >= start) && (value <= end) && !DoubleHelper.ContainsValue(fullList, value))
                   list.Add(value);
               }

@@ -363,6 +363,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             Point start = new Point(0,0);
             Point stop = new Point(0,0);
             
+            drawingContext.PushOpacity(this.LedOpacity);
             start.X = middleX;
             start.Y = bounds.Top + strokeSize * 1.5;
             stop.X = middleX;
@@ -383,6 +384,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             stop.X = bounds.Right - strokeSize * 1.5;
             stop.Y = middleY;
 	        drawingContext.DrawLine(pen, start, stop);			
+            drawingContext.Pop();
         }
 		#endregion
 	}

@@ -109,6 +109,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					factor = (System.Math.Log(maximum, logBase) - System.Math.Log(minimum, logBase)) / height;
 					minimum = System.Math.Log(minimum, logBase);
 				}
+				maximum = System.Math.Log(maximum, logBase);
 			}
 			
 			double value;

@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			if (glossBrush.CanFreeze)
 				glossBrush.Freeze();
 
-			Rect innerRect = new Rect(new Point(), new Size(this.ActualWidth, this.ActualHeight));
+			Rect innerRect = Rect.Inflate(outerRect, -innerOffsetRelative * 0.1, -innerOffsetRelative * 0.1);
 
 			switch(glassType) {
 				case RectangularGlassType.ClippedRectangle: {
