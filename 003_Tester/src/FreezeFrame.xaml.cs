@@ -27,7 +27,9 @@ namespace Tester
             datagrid_freeze.ItemsSource = null;
             try
             {
-                datagrid_freeze.ItemsSource = _provider.GetFreezeFrame();
+                var frame = _provider.GetFreezeFrame();
+                datagrid_freeze.ItemsSource = frame;
+                if (frame.Count == 0) MessageBox.Show("No freeze frame stored.");
             }
             catch (NotSupportedException)
             {

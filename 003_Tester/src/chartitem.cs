@@ -96,9 +96,11 @@ namespace Tester
         /// rising after old points are dropped.
         /// </summary>
         private int _counter = 0;
+        private PID _wrapped_pid;
 
         public ChartItem(PID wrapped_pid)
         {
+            _wrapped_pid = wrapped_pid;
             // Any property change on the PID, whatever its name, appends one reading of
             // DoubleValue.
             wrapped_pid.PropertyChanged += new PropertyChangedEventHandler(wrapped_pid_PropertyChanged);
@@ -158,6 +160,7 @@ namespace Tester
             if (null != parent)
             {
                 parent.Items.Remove(this);
+                _wrapped_pid.PropertyChanged -= wrapped_pid_PropertyChanged;
                 if (null != ItemDeletedEvent)
                     ItemDeletedEvent(this, new EventArgs());
             }

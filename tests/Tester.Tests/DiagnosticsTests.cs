@@ -50,7 +50,7 @@ namespace Tester.Tests
             Assert.Equal("P0133", frame.Last().Value);
 
             new OBDDTCProvider().ClearDtcs();
-            Assert.ThrowsAny<Exception>(() => new OBDFreezeProvider().GetFreezeFrame());
+            Assert.Empty(new OBDFreezeProvider().GetFreezeFrame());
         }
 
         [Fact]
@@ -120,6 +120,7 @@ namespace Tester.Tests
             Assert.Equal("P0133", OBDDTCProvider.ParseSAE("01 33"));
             Assert.Equal("C0123", OBDDTCProvider.ParseSAE("41 23"));
             Assert.Equal("U3456", OBDDTCProvider.ParseSAE("F4 56"));
+            Assert.Equal("P0AFB", OBDDTCProvider.ParseSAE("0A FB"));
             Assert.Equal("0133", OBDDTCProvider.GenerateDtcBytes("P0133"));
             Assert.Equal("B1234", OBDDTCProvider.ParseSAE(Utils.DecimalToHex(Convert.ToInt32(OBDDTCProvider.GenerateDtcBytes("B1234"), 16), true)));
         }

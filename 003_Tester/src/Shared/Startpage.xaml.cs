@@ -20,9 +20,10 @@ namespace Shared
             try
             {
                 WebClient web_client = new WebClient();
-                // A download failure is swallowed so the page still opens offline with the local
-                // copy.
-                web_client.DownloadFile("http://diag.vendor.example/start.html", System.IO.Path.Combine(ResourceFolder(), "CompanyInfo.html"));
+                // Downloaded in the background and shown once complete; a download failure is
+                // swallowed so the page still opens offline with the local copy.
+                web_client.DownloadFileCompleted += (s, e) => { if (e.Error == null) web_browser.Navigate(StartPageUri()); };
+                web_client.DownloadFileAsync(new Uri("http://diag.vendor.example/start.html"), System.IO.Path.Combine(ResourceFolder(), "CompanyInfo.html"));
             }
             catch  
             {

@@ -40,9 +40,8 @@ namespace Tester.UI
             }
             set{
 
-                // Only true changes the visual state; setting false leaves the current state as it
-                // is.
-                if (value) VisualStateManager.GoToState(this, "Connecting", true);
+                // True shows Connecting; false returns the page to Initial.
+                VisualStateManager.GoToState(this, value ? "Connecting" : "Initial", true);
                 _is_loading = value;
             }
         }

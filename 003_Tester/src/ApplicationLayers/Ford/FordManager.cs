@@ -170,7 +170,7 @@ namespace Tester.ApplicationLayers.Ford
 
                 // The resource name is the namespace prefix plus the file attribute, so the file
                 // must be embedded under the Ford data folder.
-                Stream excel_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.Ford." + spec.resource_name);
+                using Stream excel_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.Ford." + spec.resource_name);
                 Workbook book = new Workbook(excel_stream);
                 Worksheet sheet = book.Sheets.GetByName(spec.sheet);
 
@@ -202,7 +202,7 @@ namespace Tester.ApplicationLayers.Ford
             try
             {
 
-                Stream excel_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.Ford." + spec.resource_name);
+                using Stream excel_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.Ford." + spec.resource_name);
                 Workbook book = new Workbook(excel_stream);
                 Worksheet sheet = book.Sheets.GetByName(spec.sheet);
                 
@@ -255,7 +255,7 @@ namespace Tester.ApplicationLayers.Ford
             // that model name wins.
             _selected_vehicle = vehicles.Find(e => e.model.Equals(model));
             _start_page.ShowLoadingDialogue();
-            _start_page.ConnectionError();
+            if (_selected_vehicle == null) _start_page.ConnectionError();
 
             if (_selected_vehicle != null)
             {

@@ -76,7 +76,7 @@ namespace Tester.ApplicationLayers.OBD
         public static string GetDtcDescBySae(string sae_code)
         {
             // The XML resource is loaded again on every call, once for each code found.
-            var resource_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.OBD.Dtc.xml");
+            using var resource_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.OBD.Dtc.xml");
             var myReader = XDocument.Load(resource_stream);
             var dtc_list = myReader.Descendants("DTCS").Descendants("DTC").Where(c => ((string)c.Attribute("sae_code")).Equals(sae_code)).Select(c => c.Attribute("description"));
 
@@ -95,7 +95,7 @@ namespace Tester.ApplicationLayers.OBD
 
         /// <summary>
         /// Two bytes to SAE text: the top 2 bits pick P/C/B/U, the next 2 the first digit, then
-        /// three 4-bit digits; for example 0x0133 gives P0133.
+        /// three 4-bit hex digits; for example 0x0133 gives P0133 and 0x0A80 gives P0A80.
         /// </summary>
         public static string ParseSAE(string dtc_str)
         {
@@ -128,9 +128,9 @@ namespace Tester.ApplicationLayers.OBD
             if (dtc_bits.Substring(2, 2).Equals("11"))
                 sae_code += "3";
 
-            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(4, 4), 1, 0));
-            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(8, 4), 1, 0));
-            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(12, 4), 1, 0));
+            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(4, 4), 1, 0)).ToString("X");
+            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(8, 4), 1, 0)).ToString("X");
+            sae_code += ((int)Utils.ConvertBitsToDouble(dtc_bits.Substring(12, 4), 1, 0)).ToString("X");
             return sae_code;
         }
 

@@ -14,9 +14,10 @@ namespace Tester.ApplicationLayers.OBD
 
             string response;
             byte[] raw_bytes;
-            // Only the first DTC is used; ElementAt(0) throws when no ECU reports a freeze-frame
-            // DTC other than P0000, so no PIDs are read at all.
-            DTC dtc = GetDtcCausedFreeze().ElementAt(0);
+            // Only the first DTC is used; when no ECU reports a freeze-frame DTC other than P0000
+            // the result is empty and no PIDs are read at all.
+            DTC dtc = GetDtcCausedFreeze().FirstOrDefault();
+            if (dtc == null) return new List<PID>();
 
             // Mode 02 PIDs supported by the first ECU in the dictionary; other ECUs' lists are
             // ignored.
@@ -29,9 +30,9 @@ namespace Tester.ApplicationLayers.OBD
 
                     response = Mobydick2600.Instance.GetResponseByEcuAddress("02 " + pid.PidNo).Values.ElementAt(0);
                     raw_bytes = OBDProtocol.GetPayload(Utils.StringToByte("02 " + pid.PidNo), Utils.StringToByte(response));
-                    // Characters from index 9 onward of the response are passed on as the PID's
-                    // raw data; an empty remainder leaves the PID without a value.
-                    response = response.Substring(9);
+                    // The payload after the frame number is the PID's raw data; a negative or
+                    // mismatched reply has none, which leaves the PID without a value.
+                    response = Utils.BytesToHex(raw_bytes.Skip(1).ToArray());
                     if (!response.Equals(""))
                     {
                         pid.SetRawBytes(response, Tester.Properties.Settings.Default.unit.ToString());
