@@ -341,7 +341,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 								segmentGeometry = new RectangleGeometry(rect, radius, radius);
 								if (HasDropShadow) QuaneniaSoftware.Windows.Controls.Gauge.ShadowHelper.DrawShadow(drawingContext, segmentGeometry, 2, 2);
 								drawingContext.DrawGeometry(Background, borderPen, segmentGeometry);
-								if (position <= limit) break;
+								if (position - 2 <= limit) break;
 								position -= pointerExtent + 2;
 							}
 						} else {
@@ -391,7 +391,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 								segmentGeometry = new RectangleGeometry(rect, radius, radius);
 								if (HasDropShadow) QuaneniaSoftware.Windows.Controls.Gauge.ShadowHelper.DrawShadow(drawingContext, segmentGeometry, 2, 2);
 								drawingContext.DrawGeometry(Background, borderPen, segmentGeometry);
-								if (position <= limit) break;
+								if (position - 2 <= limit) break;
 								position -= pointerExtent + 2;
 							}
 						}
