@@ -572,15 +572,15 @@ namespace QuaneniaSoftware.Windows.Controls.Views
   private static void MakeVisible(Double start, Double length, ref Double start2, ref Double length2, out Double newStart)
   {
     newStart = 0.0;
-    Double ptr = start2 + start;
-    Double num2 = ptr + length2;
+    Double itemStart = start2 + start;
+    Double itemEnd = itemStart + length2;
 
-    newStart = MakeVisible(start, start + length, ptr, num2);
+    newStart = MakeVisible(start, start + length, itemStart, itemEnd);
 
-    ptr = Math.Max(ptr, newStart);
-    num2 = Math.Min(num2, (newStart + length));
-    start2 = ptr - start;
-    length2 = Math.Max((num2 - ptr), 0.0);
+    itemStart = Math.Max(itemStart, newStart);
+    itemEnd = Math.Min(itemEnd, (newStart + length));
+    start2 = itemStart - start;
+    length2 = Math.Max((itemEnd - itemStart), 0.0);
   }
 
   /// <summary>
@@ -593,14 +593,14 @@ namespace QuaneniaSoftware.Windows.Controls.Views
   /// <returns>A <see cref="Double"/> that represents the new visible point.</returns>
   private static Double MakeVisible(Double min, Double max, Double start2, Double end2)
   {
-    Double num = max - min;
-    Boolean fits = (end2 - start2) <= num;
+    Double viewportLength = max - min;
+    Boolean fits = (end2 - start2) <= viewportLength;
 
     if (start2.IsEffectivelyLessThan(min) && end2.IsEffectivelyLessThan(max))
-      return fits ? start2 : end2 - num;
+      return fits ? start2 : end2 - viewportLength;
 
     if (start2.IsEffectivelyGreaterThan(min) && end2.IsEffectivelyGreaterThan(max))
-      return fits ? end2 - num : start2;
+      return fits ? end2 - viewportLength : start2;
 
     return min;
   }
