@@ -188,7 +188,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
           if (this.CanVerticallyScroll)
             childAvailableSize.Height = Double.PositiveInfinity;
 
-          firstIndex = (Int32)MathHelper.Range(st.Offset.X, 0.0, (Double)(count - 1));
+          firstIndex = (Int32)MathHelper.Range(st.Offset.X, 0.0, count - 1);
         }
         remainingViewportSpace = availableSize.Width;
       }
@@ -200,7 +200,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
           if (this.CanHorizontallyScroll)
             childAvailableSize.Width = Double.PositiveInfinity;
 
-          firstIndex = (Int32)MathHelper.Range(st.Offset.Y, 0.0, (Double)(count - 1));
+          firstIndex = (Int32)MathHelper.Range(st.Offset.Y, 0.0, count - 1);
         }
         remainingViewportSpace = availableSize.Height;
       }
@@ -272,17 +272,17 @@ namespace QuaneniaSoftware.Windows.Controls.Views
         if (horizontal)
         {
           st.PhysicalViewport = viewport.Width;
-          viewport.Width = (Double)visibleCount;
-          extent.Width = (Double)count;
-          offset.X = (Double)firstIndex;
+          viewport.Width = visibleCount;
+          extent.Width = count;
+          offset.X = firstIndex;
           offset.Y = Math.Max(0.0, Math.Min(offset.Y, extent.Height - viewport.Height));
         }
         else
         {
           st.PhysicalViewport = viewport.Height;
-          viewport.Height = (Double)visibleCount;
-          extent.Height = (Double)count;
-          offset.Y = (Double)firstIndex;
+          viewport.Height = visibleCount;
+          extent.Height = count;
+          offset.Y = firstIndex;
           offset.X = Math.Max(0.0, Math.Min(offset.X, extent.Width - viewport.Width));
         }
 
