@@ -399,7 +399,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void LineDown()
   {
-    SetVerticalOffset(VerticalOffset + (this.Orientation == Orientation.Vertical ? 1 : 16));
+    SetVerticalOffset(VerticalOffset + (this.Orientation == Orientation.Vertical ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -408,7 +408,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void LineLeft()
   {
-    SetHorizontalOffset(HorizontalOffset - (this.Orientation == Orientation.Horizontal ? 1 : 16));
+    SetHorizontalOffset(HorizontalOffset - (this.Orientation == Orientation.Horizontal ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -417,7 +417,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void LineRight()
   {
-    SetHorizontalOffset(HorizontalOffset + (this.Orientation == Orientation.Horizontal ? 1 : 16));
+    SetHorizontalOffset(HorizontalOffset + (this.Orientation == Orientation.Horizontal ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -426,7 +426,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void LineUp()
   {
-    SetVerticalOffset(VerticalOffset - (this.Orientation == Orientation.Vertical ? 1 : 16));
+    SetVerticalOffset(VerticalOffset - (this.Orientation == Orientation.Vertical ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -632,7 +632,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void MouseWheelDown()
   {
-    SetVerticalOffset(VerticalOffset + ScrollData.MouseWheelDelta * (this.Orientation == Orientation.Vertical ? 1 : 16));
+    SetVerticalOffset(VerticalOffset + ScrollData.MouseWheelDelta * (this.Orientation == Orientation.Vertical ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -641,7 +641,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void MouseWheelLeft()
   {
-    SetHorizontalOffset(HorizontalOffset - 3 * (this.Orientation == Orientation.Horizontal ? 1 : 16));
+    SetHorizontalOffset(HorizontalOffset - 3 * (this.Orientation == Orientation.Horizontal ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -650,7 +650,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void MouseWheelRight()
   {
-    SetHorizontalOffset(HorizontalOffset + 3 * (this.Orientation == Orientation.Horizontal ? 1 : 16));
+    SetHorizontalOffset(HorizontalOffset + 3 * (this.Orientation == Orientation.Horizontal ? 1 : ScrollData.LineSize));
   }
 
   #endregion
@@ -659,7 +659,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views
 
   public void MouseWheelUp()
   {
-    SetVerticalOffset(VerticalOffset - ScrollData.MouseWheelDelta * (this.Orientation == Orientation.Vertical ? 1 : 16));
+    SetVerticalOffset(VerticalOffset - ScrollData.MouseWheelDelta * (this.Orientation == Orientation.Vertical ? 1 : ScrollData.LineSize));
   }
 
   #endregion
