@@ -80,7 +80,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 				if ((style == null) && (page.IsLastPage)) 
 					style = LastPageStyle;
 				if (style == null)
-					style = (page.Face == 0 ? BackFacingPageStyle : FrontFacingPageStyle);
+					style = (page.Face == BookPageFace.Back ? BackFacingPageStyle : FrontFacingPageStyle);
 				// This may still be null when the matching face style is unset, and WPF then
 				// applies no selected style.
 				return style;

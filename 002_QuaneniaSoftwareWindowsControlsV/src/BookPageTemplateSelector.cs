@@ -78,7 +78,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 				if ((template == null) && (page.IsLastPage)) 
 					template = LastPageTemplate;
 				if (template == null)
-					template = (page.Face == 0 ? BackFacingPageTemplate : FrontFacingPageTemplate);
+					template = (page.Face == BookPageFace.Back ? BackFacingPageTemplate : FrontFacingPageTemplate);
 				// May be null when no matching template is set, leaving the content presenter to
 				// fall back on its default presentation of the content.
 				return template;
