@@ -49,21 +49,21 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 			result.ConstrainedMousePosition = position;
 			result.MousePosition = position;
 
-			double currentMaskWidthFromFarthestSpine;
-			double nearestSpineToMouseWidth;
-			Point constrainedMousePositionFromNearestSpine = flipData.GetPointOnNearestSpine(result.ConstrainedMousePosition);
-			currentMaskWidthFromFarthestSpine = flipData.NearestSpinePoint.DistanceTo(constrainedMousePositionFromNearestSpine);
-			nearestSpineToMouseWidth = flipData.NearestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
+			double constrainedDistance;
+			double mouseDistance;
+			Point constrainedPosition = flipData.GetPointOnNearestSpine(result.ConstrainedMousePosition);
+			constrainedDistance = flipData.NearestSpinePoint.DistanceTo(constrainedPosition);
+			mouseDistance = flipData.NearestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
 
-			if (currentMaskWidthFromFarthestSpine < nearestSpineToMouseWidth) {
-				result.ConstrainedMousePosition = constrainedMousePositionFromNearestSpine;
+			if (constrainedDistance < mouseDistance) {
+				result.ConstrainedMousePosition = constrainedPosition;
 			}
 
-			constrainedMousePositionFromNearestSpine = flipData.GetPointOnFarthestSpine(result.ConstrainedMousePosition, frontPageAllowsPastBottom);
-			currentMaskWidthFromFarthestSpine = flipData.FarthestSpinePoint.DistanceTo(constrainedMousePositionFromNearestSpine);
-			nearestSpineToMouseWidth = flipData.FarthestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
+			constrainedPosition = flipData.GetPointOnFarthestSpine(result.ConstrainedMousePosition, frontPageAllowsPastBottom);
+			constrainedDistance = flipData.FarthestSpinePoint.DistanceTo(constrainedPosition);
+			mouseDistance = flipData.FarthestSpinePoint.DistanceTo(result.ConstrainedMousePosition);
 
-			if (currentMaskWidthFromFarthestSpine < nearestSpineToMouseWidth) result.ConstrainedMousePosition = constrainedMousePositionFromNearestSpine;
+			if (constrainedDistance < mouseDistance) result.ConstrainedMousePosition = constrainedPosition;
 
 			result.BisectorPoint = QuaneniaSoftware.Windows.Extensions.PointExtensions.Midpoint(flipData.NearestEdgePoint, result.ConstrainedMousePosition);
 			double bisectorAngle = flipData.NearestEdgePoint.GetAngleFromPoint(result.BisectorPoint);
@@ -95,9 +95,9 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 			}
 
 			else {
-				var tangent1 = Math.Tan(bisectorAngle);
-				if (tangent1 != 0) tangent1 = 1 / tangent1;
-				var tangentY = result.BisectorPoint.Y - (tangent1 * (flipData.NearestEdgePoint.X - result.BisectorPoint.X));
+				var cotangent = Math.Tan(bisectorAngle);
+				if (cotangent != 0) cotangent = 1 / cotangent;
+				var tangentY = result.BisectorPoint.Y - (cotangent * (flipData.NearestEdgePoint.X - result.BisectorPoint.X));
 				switch (flipData.ActiveCorner) {
 					case Corner.NorthWest:
 					case Corner.NorthEast:
