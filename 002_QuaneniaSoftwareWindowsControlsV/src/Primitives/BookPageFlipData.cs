@@ -298,8 +298,8 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives
 		{
 			Point spinePoint = this.FarthestSpinePoint;
 			double inputAngle = Math.Atan2(spinePoint.Y - point.Y, spinePoint.X - point.X);
-			double accumulatedRadius = (effective) ? this.SpineRadiusEffective : this.SpineRadius;
-			return new Point(spinePoint.X - (Math.Cos(inputAngle) * accumulatedRadius), spinePoint.Y - (Math.Sin(inputAngle) * accumulatedRadius));
+			double radius = (effective) ? this.SpineRadiusEffective : this.SpineRadius;
+			return new Point(spinePoint.X - (Math.Cos(inputAngle) * radius), spinePoint.Y - (Math.Sin(inputAngle) * radius));
 		}
 
 		/// <summary>
