@@ -34,9 +34,9 @@ namespace QuaneniaSoftware.Windows.Controls.Views.Primitives {
 		/// </returns>
 		public static double DistanceTo(this Point point1, Point point2) {
 			if (point1 == point2) return 0;
-			double amount1 = Math.Abs(point1.X - point2.X);
-			double amount2 = Math.Abs(point1.Y - point2.Y);
-			return Math.Sqrt((amount1 * amount1) + (amount2 * amount2));
+			double deltaX = Math.Abs(point1.X - point2.X);
+			double deltaY = Math.Abs(point1.Y - point2.Y);
+			return Math.Sqrt((deltaX * deltaX) + (deltaY * deltaY));
 		}
 
 		/// <summary>
