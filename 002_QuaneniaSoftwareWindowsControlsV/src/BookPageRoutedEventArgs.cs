@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 		/// <param name="routedEvent">The routed event identifier for this instance of the BookPageRoutedEventArgs class.</param>
         /// <param name="source">The object where the event handler is attached.</param>
 		/// <param name="corner">The corner that is being animated.</param>
-		/// <param name="face">The face of the page (while viewing the <see cref="BookControl"/>) where the animation is occurring.</param>
+		/// <param name="face">The face of the page (while viewing the <see cref="Book"/>) where the animation is occurring.</param>
 		public BookPageRoutedEventArgs(RoutedEvent routedEvent, object source, Corner corner, BookPageFace face)
             : base(routedEvent, source) {
 			// Goes through the private setters rather than the fields, so any logic later added to
@@ -44,9 +44,9 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 		}
 
 		/// <summary>
-		/// Gets the face of the page (while viewing the <see cref="BookControl"/>) where the animation is occurring.
+		/// Gets the face of the page (while viewing the <see cref="Book"/>) where the animation is occurring.
 		/// </summary>
-		/// <value>The face of the page (while viewing the <see cref="BookControl"/>) where the animation is occurring.</value>
+		/// <value>The face of the page (while viewing the <see cref="Book"/>) where the animation is occurring.</value>
 		public BookPageFace Face {
 			get { return face; }
 			private set { face = value; }

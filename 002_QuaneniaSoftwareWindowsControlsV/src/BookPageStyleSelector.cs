@@ -3,7 +3,7 @@ namespace QuaneniaSoftware.Windows.Controls.Views {
 	using System.Windows.Controls;
     
     /// <summary>
-	/// Selects a <see cref="Style"/> for a <see cref="BookPage"/> based on the <see cref="BookPageCollection"/> state.
+	/// Selects a <see cref="Style"/> for a <see cref="BookPage"/> based on the <see cref="Book"/> state.
     /// </summary>
 	public class BookPageStyleSelector : StyleSelector {
 		
