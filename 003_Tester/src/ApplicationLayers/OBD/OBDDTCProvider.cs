@@ -34,18 +34,18 @@ namespace Tester.ApplicationLayers.OBD
         /// Each ECU reply is split into 6-character slots holding one 2-byte code each; a slot that
         /// fails to parse is skipped.
         /// </summary>
-        private List<DTC> GetDtcByMode(string mode, string definition)
+        private List<DTC> GetDtcByMode(string mode, string status)
         {
             var trouble_codes = new List<DTC>();
-            var ret_val = Mobydick2600.Instance.GetResponseByEcuAddress(mode);
+            var responses = Mobydick2600.Instance.GetResponseByEcuAddress(mode);
 
-            foreach (var key in ret_val.Keys)
+            foreach (var key in responses.Keys)
             {
-                for (int i = 0; i < ret_val[key].Length; i += 6)
+                for (int i = 0; i < responses[key].Length; i += 6)
                 {
                     try
                     {
-                        var raw_response = ret_val[key];
+                        var raw_response = responses[key];
                         // Drops the 3-character response header, e.g. "43 " before the first code.
                         if (raw_response.StartsWith("43") || raw_response.StartsWith("47"))
                             raw_response = raw_response.Substring(3);
@@ -53,7 +53,7 @@ namespace Tester.ApplicationLayers.OBD
                         var dtc = new DTC();
                         dtc.SAECode = ParseSAE(raw_response.Substring(i, 5));
                         dtc.ECU = key;
-                        dtc.Status = definition;
+                        dtc.Status = status;
 
                         // P0000 marks an empty slot used to pad the reply, so it is not listed.
                         if (!dtc.SAECode.Equals("P0000"))
@@ -77,13 +77,13 @@ namespace Tester.ApplicationLayers.OBD
         {
             // The XML resource is loaded again on every call, once for each code found.
             using var resource_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Tester.Data.OBD.Dtc.xml");
-            var myReader = XDocument.Load(resource_stream);
-            var dtc_list = myReader.Descendants("DTCS").Descendants("DTC").Where(c => ((string)c.Attribute("sae_code")).Equals(sae_code)).Select(c => c.Attribute("description"));
+            var doc = XDocument.Load(resource_stream);
+            var descriptions = doc.Descendants("DTCS").Descendants("DTC").Where(c => ((string)c.Attribute("sae_code")).Equals(sae_code)).Select(c => c.Attribute("description"));
 
             var dtc_desc = "";
             try
             {
-                dtc_desc = dtc_list.ElementAt(0).Value;
+                dtc_desc = descriptions.ElementAt(0).Value;
             }
             catch (Exception)
             {
