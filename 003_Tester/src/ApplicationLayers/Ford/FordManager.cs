@@ -177,10 +177,10 @@ namespace Tester.ApplicationLayers.Ford
                 for (int i = spec.dtc_min_row; i <= spec.dtc_max_row; i++)
                 {
                     Row r = sheet.Rows[(uint)i];
-                    DTC pid = new DTC();
-                    pid.Description = r.Cells[(uint)spec.desc_cell_index].Value.ToString();
-                    pid.SAECode = r.Cells[(uint)spec.code_cell_index].Value.ToString();
-                    list.Add(pid);
+                    DTC dtc = new DTC();
+                    dtc.Description = r.Cells[(uint)spec.desc_cell_index].Value.ToString();
+                    dtc.SAECode = r.Cells[(uint)spec.code_cell_index].Value.ToString();
+                    list.Add(dtc);
                 }
             }
             catch (Exception e)
