@@ -294,26 +294,26 @@ namespace Tester.ApplicationLayers.Ford
         /// Turns a resolution text into a factor. "5/(2^3)" gives 5 / 8 = 0.625, "(2^4)" gives 16,
         /// and text with neither '^' nor '/' is parsed as a plain number.
         /// </summary>
-        private double CalcResolution(string p)
+        private double CalcResolution(string resolution)
         {
             double first_number = 1;
             double second_number = 1;
 
-            if (p.Contains('^') || p.Contains('/'))
+            if (resolution.Contains('^') || resolution.Contains('/'))
             {
                 try
                 {
-                if (p.Contains('/'))
+                if (resolution.Contains('/'))
                 {
-                    first_number = double.Parse(p.Substring(0, p.IndexOf('/')));
-                    var sqr = p.Substring(p.IndexOf('/') + 1);
+                    first_number = double.Parse(resolution.Substring(0, resolution.IndexOf('/')));
+                    var power = resolution.Substring(resolution.IndexOf('/') + 1);
                     // The exponent is taken between '^' and the next ')', so the power of two must
                     // be written with a closing bracket.
-                    second_number = Math.Pow(2, double.Parse(sqr.Substring(sqr.IndexOf('^') + 1, sqr.IndexOf(')') - sqr.IndexOf('^') - 1)));
+                    second_number = Math.Pow(2, double.Parse(power.Substring(power.IndexOf('^') + 1, power.IndexOf(')') - power.IndexOf('^') - 1)));
                         return first_number / second_number;
                 }
 
-                return Math.Pow(2, double.Parse(p.Substring(p.IndexOf('^') + 1, p.IndexOf(')') - p.IndexOf('^') - 1)));
+                return Math.Pow(2, double.Parse(resolution.Substring(resolution.IndexOf('^') + 1, resolution.IndexOf(')') - resolution.IndexOf('^') - 1)));
                 }
                 catch(Exception e ){
                     // A malformed fraction or power falls through to double.Parse, which then
@@ -323,7 +323,7 @@ namespace Tester.ApplicationLayers.Ford
                 }
             }
 
-            return double.Parse(p);
+            return double.Parse(resolution);
         }
 
         public override void ActiveProcedureChanged(object current, object previous)
