@@ -116,8 +116,8 @@ namespace Tester
         void wrapped_pid_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // The sender must be a PID, or the next line throws.
-            PID pidd = sender as PID;
-            AppendToLastValues(pidd.DoubleValue);
+            PID pid = sender as PID;
+            AppendToLastValues(pid.DoubleValue);
         }
 
         private void AppendToLastValues(Double pid_val)
