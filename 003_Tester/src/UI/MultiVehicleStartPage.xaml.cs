@@ -31,7 +31,7 @@ namespace Tester.UI
             _manager = manager;
             // The model list is bound to the manager's vehicles, so SetManager must run before a
             // model can be chosen.
-            cmb_ports.ItemsSource = manager.vehicles;
+            cmb_models.ItemsSource = manager.vehicles;
         }
         public bool is_loading {
             get
@@ -66,14 +66,14 @@ namespace Tester.UI
           else
            {
                
-               if (cmb_ports.SelectedIndex < 0)
+               if (cmb_models.SelectedIndex < 0)
                {
                    MessageBox.Show("Please select a model");
                    return;
                }
                // The brand comes from txt_brand and the model from the selected vehicle; without a
                // manager the click does nothing.
-               if (_manager != null) this._manager.LoadVehicle(txt_brand.Text, cmb_ports.SelectedValue.ToString());
+               if (_manager != null) this._manager.LoadVehicle(txt_brand.Text, cmb_models.SelectedValue.ToString());
            }
         }
     }
