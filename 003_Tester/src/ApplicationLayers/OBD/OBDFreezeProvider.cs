@@ -35,7 +35,7 @@ namespace Tester.ApplicationLayers.OBD
                     response = Utils.BytesToHex(raw_bytes.Skip(1).ToArray());
                     if (!response.Equals(""))
                     {
-                        pid.SetRawBytes(response, Tester.Properties.Settings.Default.unit.ToString());
+                        pid.SetRawBytes(response, Tester.Properties.Settings.Default.unit);
                     }
                 }
                 catch

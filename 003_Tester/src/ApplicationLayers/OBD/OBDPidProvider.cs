@@ -135,7 +135,7 @@ namespace Tester.ApplicationLayers.OBD
                     {
                         string reply = Mobydick2600.Instance.GetResponseByEcuAddress("01 " + pid.PidNo).Values
                             .First(r => r.StartsWith("41 " + pid.PidNo));
-                        pid.SetRawBytes(reply.Substring(6), Settings.Default.unit.ToString());
+                        pid.SetRawBytes(reply.Substring(6), Settings.Default.unit);
                         OnPidValueChanged(pid);
                     }
                     catch
