@@ -64,9 +64,7 @@ namespace Tester
             //Because the event is not in main thread. So use invoke here.
             this.Dispatcher.BeginInvoke((Action)delegate()
             {
-                string pid = e.pid;
-
-                switch (pid)
+                switch (e.pid)
                 {
                     case "04":
                         // double.Parse throws on text it cannot read, and the exception arises

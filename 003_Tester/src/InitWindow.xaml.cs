@@ -216,8 +216,7 @@ namespace Tester
 
             // Readiness comes from the first responding ECU only. Bytes 3 to 5 of its raw reply
             // are read by fixed position, so fewer than six bytes throws to the caller.
-            string rest = responses.Values.ElementAt(0);
-            byte[] result = Utils.StringToByte(rest);
+            byte[] result = Utils.StringToByte(responses.Values.ElementAt(0));
 
             // Reversed so that the index is the bit number (bit 0 first).
             string resulta = new string(Utils.GetBitsFromByte(Utils.ByteToHex(result[3])).Reverse().ToArray());
