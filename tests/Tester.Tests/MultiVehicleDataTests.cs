@@ -29,10 +29,10 @@ namespace Tester.Tests
             var dtc_rows = Enumerable.Range((int)dtc_set.Attribute("dtc_min_row"), 3).Select(i => dtcs.Rows[(uint)i]).ToList();
             var pid_rows = Enumerable.Range((int)pid_set.Attribute("pid_min_row"), 3).Select(i => pids.Rows[(uint)i]).ToList();
 
-            Assert.Equal(new[] { "P1000", "P1100", "P1131" }, dtc_rows.Select(r => r.Cells[(uint)(int)dtc_set.Attribute("code_cell_index")].Value));
-            Assert.Equal("Upstream oxygen sensor indicates lean", dtc_rows[2].Cells[(uint)(int)dtc_set.Attribute("desc_cell_index")].Value);
+            Assert.Equal(new[] { "P1000", "P1100", "P1131" }, dtc_rows.Select(r => r.Cells[(uint)dtc_set.Attribute("code_cell_index")].Value));
+            Assert.Equal("Upstream oxygen sensor indicates lean", dtc_rows[2].Cells[(uint)dtc_set.Attribute("desc_cell_index")].Value);
             Assert.Equal(new[] { "05|1|1|-40", "0C|2|1/(2^2)|0", "0D|1|1|0" }, pid_rows.Select(r => string.Join("|",
-                new[] { "pid_cell_index", "size_cell_index", "resolution_cell_index", "offset_cell_index" }.Select(a => r.Cells[(uint)(int)pid_set.Attribute(a)].Value))));
+                new[] { "pid_cell_index", "size_cell_index", "resolution_cell_index", "offset_cell_index" }.Select(a => r.Cells[(uint)pid_set.Attribute(a)].Value))));
 
             Assert.Null(pids.Rows[4]);
             Assert.Null(pid_rows[0].Cells[9]);
