@@ -46,8 +46,8 @@ namespace Tester
 
             #region File target
             // Step 4. Define rules
-            var rule1 = new LoggingRule("*", LogLevel.Debug, consoleTarget);
-            config.LoggingRules.Add(rule1);
+            var consoleRule = new LoggingRule("*", LogLevel.Debug, consoleTarget);
+            config.LoggingRules.Add(consoleRule);
 
             var fileTarget = new FileTarget();
             // The log file sits next to the executable.
@@ -57,8 +57,8 @@ namespace Tester
             // Step 2. Create targets and add them to the configuration 
             config.AddTarget("file", fileTarget);
 
-            var rule2 = new LoggingRule("*", LogLevel.Debug, fileTarget);
-            config.LoggingRules.Add(rule2);
+            var fileRule = new LoggingRule("*", LogLevel.Debug, fileTarget);
+            config.LoggingRules.Add(fileRule);
             #endregion
 
             // Step 5. Activate the configuration
