@@ -1,6 +1,6 @@
 // Stand-in for the text boxes of the outside WinForms control library wyDay.Controls
 // (PromptedTextBox, FilenameTextBox, NumericFilterTextBox). Each derives directly from TextBox:
-// undo tells text boxes apart by their base type (Project.cs:181).
+// undo tells text boxes apart by their base type (Project.ExecUndoRedo).
 using System.Globalization;
 using System.Windows.Forms;
 
