@@ -560,15 +560,15 @@ namespace obteNix
             // e.X and e.Y are screen coordinates, and GetNodeAt needs client coordinates, so the
             // point is converted first. The result is null over empty space below or beside the
             // nodes.
-            var selectedNode =
-                (TreeNode)treeFiles.GetNodeAt(treeFiles.PointToClient(new Point(e.X, e.Y)));
+            var nodeUnderPointer =
+                treeFiles.GetNodeAt(treeFiles.PointToClient(new Point(e.X, e.Y)));
 
             bool isDataTreeNode = e.Data.GetDataPresent("System.Windows.Forms.TreeNode");
             bool isDataFileDrop = e.Data.GetDataPresent(DataFormats.FileDrop);
 
             // Unknown data, or a pointer over no node: nothing can be dropped here. The mark and
             // drop description are cleared and the effect is None.
-            if (!(isDataTreeNode || isDataFileDrop) || selectedNode == null)
+            if (!(isDataTreeNode || isDataFileDrop) || nodeUnderPointer == null)
             {
                 treeFiles.SetInsertionMark(null, VistaApi.TreeView.InsertType.BeforeNode);
 
@@ -586,40 +586,40 @@ namespace obteNix
             }
 
             // only change the visual stuff if it's a different item
-            if (selectedNode != previousDragOver)
+            if (nodeUnderPointer != previousDragOver)
             {
                 // is this a file drag?
-                TreeNode hoveringOverTreeNode = null;
+                TreeNode draggedNode = null;
                 // This is the node being dragged, not the one under the pointer. It is only read
                 // for tree node drags and stays null for file drops, so the "over itself" test
                 // below can only match a folder drag.
                 if (isDataTreeNode)
-                    hoveringOverTreeNode = (TreeNode) e.Data.GetData("System.Windows.Forms.TreeNode");
+                    draggedNode = (TreeNode) e.Data.GetData("System.Windows.Forms.TreeNode");
 
                 // if it's over itself or a file
-                if (selectedNode == hoveringOverTreeNode
-                    || ((FileFolderInfo) selectedNode.Tag).Type == FileFolderType.File)
+                if (nodeUnderPointer == draggedNode
+                    || ((FileFolderInfo) nodeUnderPointer.Tag).Type == FileFolderType.File)
                 {
                     // Over the dragged folder itself, or over a file, the mark goes before that
                     // node. Files land in the containing folder, so the description names the
                     // parent's text.
-                    treeFiles.SetInsertionMark(selectedNode, VistaApi.TreeView.InsertType.BeforeNode);
+                    treeFiles.SetInsertionMark(nodeUnderPointer, VistaApi.TreeView.InsertType.BeforeNode);
 
                     if (isDataFileDrop)
-                        e.Data.SetDropDescription(DropImageType.Copy, "Add to %1", selectedNode.Parent.Text);
+                        e.Data.SetDropDescription(DropImageType.Copy, "Add to %1", nodeUnderPointer.Parent.Text);
                 }
                 else
                 {
                     // Over any other folder, the mark shows the drop goes into that folder, and
                     // the description names it.
-                    treeFiles.SetInsertionMark(selectedNode, VistaApi.TreeView.InsertType.AddTo);
+                    treeFiles.SetInsertionMark(nodeUnderPointer, VistaApi.TreeView.InsertType.AddTo);
 
                     if (isDataFileDrop)
-                        e.Data.SetDropDescription(DropImageType.Copy, "Add to %1", selectedNode.Text);
+                        e.Data.SetDropDescription(DropImageType.Copy, "Add to %1", nodeUnderPointer.Text);
                 }
                 // Remembered so that further DragOver calls over the same node skip the redraw
                 // above.
-                previousDragOver = selectedNode;
+                previousDragOver = nodeUnderPointer;
             }
 
             // Kept outside the node-change check, so the effect is set on every call, not just
