@@ -63,7 +63,7 @@ namespace obteNix
 
         private void SaveUpdateFile(int index)
         {
-            Hashtable ht = new Hashtable();
+            Hashtable savedPatches = new Hashtable();
 
             TotalSubSteps = UpdatesDetails[index].UpdateFiles.Count + 1;
             SubStepOn = 0;
@@ -91,16 +91,16 @@ namespace obteNix
 
                         if (UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath != null)
                         {
-                            string dlta = Path.GetFileName(UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath);
+                            string patchName = Path.GetFileName(UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath);
 
-                            if (ht[dlta] != null)
+                            if (savedPatches[patchName] != null)
                             {
                                 //This delta has already been saved
                                 //So, rearrange the directory for the current update
-                                UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath = "patches\\" + dlta;
+                                UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath = "patches\\" + patchName;
                                 continue;
                             }
-                            ht.Add(dlta, true);
+                            savedPatches.Add(patchName, true);
 
                             source = UpdatesDetails[index].UpdateFiles[i].DeltaPatchRelativePath;
 
@@ -239,27 +239,27 @@ namespace obteNix
 
         private void CheckNETAssemblies()
         {
-            Hashtable hashtb = new Hashtable();
+            Hashtable checkedAssemblies = new Hashtable();
 
             foreach (UpdateDetails upd in UpdatesDetails)
                 for (int i = 0; i < upd.UpdateFiles.Count; i++)
                 {
                     try
                     {
-                        string sufRelPath = upd.UpdateFiles[i].Filename.Substring(
+                        string extension = upd.UpdateFiles[i].Filename.Substring(
                             upd.UpdateFiles[i].Filename.Length - 4, 4);
                             
                         //if the file is not deleted, an exe files and it isn't in the temp directory
                         //(because we don't add the corflag requiremetns there)
                         if (!upd.UpdateFiles[i].DeleteFile 
-                            && sufRelPath == ".exe"
+                            && extension == ".exe"
                             && upd.UpdateFiles[i].RelativePath.Substring(0, 4) != "temp")
                         {
-                            if (hashtb.Contains(upd.UpdateFiles[i].RelativePath)) // if we already have this assembly
+                            if (checkedAssemblies.Contains(upd.UpdateFiles[i].RelativePath)) // if we already have this assembly
                             {
                                 //copy the info that we already have
                                 //never read the same file twice
-                                AssemblyDetails details = (AssemblyDetails)hashtb[upd.UpdateFiles[i].RelativePath];
+                                AssemblyDetails details = (AssemblyDetails)checkedAssemblies[upd.UpdateFiles[i].RelativePath];
 
                                 upd.UpdateFiles[i].IsNETAssembly = true;
                                 upd.UpdateFiles[i].CPUVersion = details.CPUVersion;
@@ -277,7 +277,7 @@ namespace obteNix
                                     upd.UpdateFiles[i].FrameworkVersion = details.FrameworkVersion;
                                 }
 
-                                hashtb.Add(upd.UpdateFiles[i].RelativePath, details);
+                                checkedAssemblies.Add(upd.UpdateFiles[i].RelativePath, details);
                             }
                         }
                     }
@@ -349,7 +349,7 @@ namespace obteNix
                 {
                     ReportStatus("Creating patch for " + Path.GetFileName(details.UpdateFiles[i].DeltaPatchRelativePath));
 
-                    long old = GetAdler32(details.UpdateFiles[i].DeltaPatchRelativePath);
+                    long oldAdler32 = GetAdler32(details.UpdateFiles[i].DeltaPatchRelativePath);
 
                     if (canceled)
                         return;
@@ -358,7 +358,7 @@ namespace obteNix
                     details.UpdateFiles[i].NewFileAdler32 = GetAdler32(details.UpdateFiles[i].Filename);
 
                     //if the old and new files are the same, then get rid of the patching and replace/copy file commands
-                    if (details.UpdateFiles[i].NewFileAdler32 == old)
+                    if (details.UpdateFiles[i].NewFileAdler32 == oldAdler32)
                     {
                         details.UpdateFiles.Remove(details.UpdateFiles[i]);
                         i--;
