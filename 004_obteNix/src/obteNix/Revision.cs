@@ -294,7 +294,7 @@ namespace obteNix
         /// <summary>
         /// Undo Redo for adding multiple or removing and adding registry keys/values.
         /// </summary>
-        UndoRedoInfo MultiFileUndoRedo(List<UndoRedoInfo> urInfos)
+        UndoRedoInfo MultiRegistryUndoRedo(List<UndoRedoInfo> urInfos)
         {
             // A batch is tagged as a rename because it may both replace an existing change and
             // remove the edited node.
@@ -344,7 +344,7 @@ namespace obteNix
                 node.EnsureVisible();
 
                 if (ParentProject.CanAddToUndoRedo)
-                    ParentProject.AddUndo(urInfos.Count > 1 ? MultiFileUndoRedo(urInfos) : urInfos[0]); //create an undo/redo item for adding the one node or multiple nodes
+                    ParentProject.AddUndo(urInfos.Count > 1 ? MultiRegistryUndoRedo(urInfos) : urInfos[0]); //create an undo/redo item for adding the one node or multiple nodes
             }
         }
 
@@ -363,24 +363,24 @@ namespace obteNix
 
         TreeNode GetBaseKeyNode(RegBasekeys basekey, bool addToTreeView)
         {
-            int num = -1,
+            int compare = -1,
                 insertInd = 0;
 
             TreeNode reg = null;
             for (int i = 0; i < RegistryChanges.Count; i++)
             {
-                num = string.Compare(basekey.ToString(), RegistryChanges[i].Text, true);
+                compare = string.Compare(basekey.ToString(), RegistryChanges[i].Text, true);
 
                 // The loop stops at the first base key sorting after the new one, or at the last
-                // key when the new one sorts after all; with an empty list num stays -1 and the
+                // key when the new one sorts after all; with an empty list compare stays -1 and the
                 // key goes at index 0.
-                if (num < 0 || (num > 0 && i == RegistryChanges.Count - 1))
+                if (compare < 0 || (compare > 0 && i == RegistryChanges.Count - 1))
                 {
                     insertInd = i;
                     break;
                 }
 
-                if (num == 0)
+                if (compare == 0)
                     reg = RegistryChanges[i];
             }
 
@@ -390,11 +390,11 @@ namespace obteNix
                 reg = new TreeNode(){ Text = basekey.ToString()};
                 reg.ImageIndex = reg.SelectedImageIndex = FilesFolders[0].ImageIndex;
                 // insertInd + 1 places a key after the last entry; e.g. with keys A and B, a new C
-                // gives num > 0 at i = 1 and is inserted at 2.
-                RegistryChanges.Insert(num < 0 ? insertInd : insertInd + 1, reg);
+                // gives compare > 0 at i = 1 and is inserted at 2.
+                RegistryChanges.Insert(compare < 0 ? insertInd : insertInd + 1, reg);
 
                 if (addToTreeView)
-                    ParentProject.RegistryTV.Nodes.Insert(num < 0 ? insertInd : insertInd + 1, reg);
+                    ParentProject.RegistryTV.Nodes.Insert(compare < 0 ? insertInd : insertInd + 1, reg);
             }
 
             return reg;
@@ -404,37 +404,37 @@ namespace obteNix
         {
             char[] splitChars = { '\\', '/' };
             string[] initSubKey = subkey.Split(splitChars, StringSplitOptions.RemoveEmptyEntries),
-                         parentadded;
+                         expandedKeys;
 
             for (int i = 0; i < initSubKey.Length; i++)
             {
                 if (initSubKey[i].Trim() != string.Empty)
                 {
-                    string temp = ParentProject.ParseText(initSubKey[i].Trim(), this);
+                    string expanded = ParentProject.ParseText(initSubKey[i].Trim(), this);
 
                     // A variable can expand to a path with separators, e.g. "%product%" to
                     // "Co\App", which adds two keys; only the last keeps the raw variable text so
                     // it can be stored as the node's tag.
-                    if (temp.IndexOfAny(splitChars) > -1)
+                    if (expanded.IndexOfAny(splitChars) > -1)
                     {
-                        parentadded = temp.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
-                        for (int j = 0; j < parentadded.Length; j++)
-                            if (parentadded[j].Trim() != string.Empty)
+                        expandedKeys = expanded.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
+                        for (int j = 0; j < expandedKeys.Length; j++)
+                            if (expandedKeys[j].Trim() != string.Empty)
                             {
-                                tree.Add(parentadded[j].Trim());
+                                tree.Add(expandedKeys[j].Trim());
                                 varTree.Add("");
                             }
 
                         varTree[varTree.Count - 1] = initSubKey[i].Trim();
                     }
-                    else if (temp != initSubKey[i].Trim())
+                    else if (expanded != initSubKey[i].Trim())
                     {
-                        tree.Add(temp);
+                        tree.Add(expanded);
                         varTree.Add(initSubKey[i].Trim());
                     }
                     else
                     {
-                        tree.Add(temp);
+                        tree.Add(expanded);
                         varTree.Add(null);
                     }
                 }
@@ -446,7 +446,7 @@ namespace obteNix
         {
             TreeNode reg = null;
             int insInd = 0,
-                num;
+                compare;
 
             //build remaining tree of keys (once done, all will be created, even those already existing)
             //regChange is inserted into tree
@@ -458,13 +458,13 @@ namespace obteNix
                     // Key nodes have a null or string tag; treating them as smaller puts registry
                     // changes after all subkeys.
                     if (tn.Tag == null || tn.Tag.GetType() == typeof(string))
-                        num = -1;
+                        compare = -1;
                     else
-                        num = CompareRegChanges((RegChange)tn.Tag, (RegChange)regChange.Tag);
+                        compare = CompareRegChanges((RegChange)tn.Tag, (RegChange)regChange.Tag);
 
                     // An equal change replaces the existing node's text and tag instead of adding
                     // a second node.
-                    if (num == 0)
+                    if (compare == 0)
                     {
                         //add NodeEdit to undo/redo
                         ur.Add(RenameRegistryUndoRedo((RegChange)regChange.Tag, (RegChange)tn.Tag));
@@ -475,7 +475,7 @@ namespace obteNix
                         break;
                     }
 
-                    if (num < 0)
+                    if (compare < 0)
                         insInd++;
                     else
                     {
@@ -501,12 +501,12 @@ namespace obteNix
             foreach (TreeNode tn in nodes)
             {
                 if (tn.Tag == null || tn.Tag.GetType() == typeof(string))
-                    num = string.Compare(tn.Text, regTree[0], true);
+                    compare = string.Compare(tn.Text, regTree[0], true);
                 else
-                    num = 1;
+                    compare = 1;
 
                 //found node in tree
-                if (num == 0)
+                if (compare == 0)
                 {
                     reg = tn;
                     if (varTree[0] == null)
@@ -518,7 +518,7 @@ namespace obteNix
                     break;
                 }
 
-                if (num < 0)
+                if (compare < 0)
                     insInd++;
                 else
                 {
@@ -550,7 +550,7 @@ namespace obteNix
         //gets a registry change node from it's RegChange
         public TreeNode GetNodeFromRegChange(RegChange reg)
         {
-            TreeNode gList = GetBaseKeyNode(reg.RegBasekey, false);
+            TreeNode keyNode = GetBaseKeyNode(reg.RegBasekey, false);
 
             List<string> tree = new List<string>();
             List<string> varTree = new List<string>();
@@ -558,19 +558,19 @@ namespace obteNix
 
             FormRegTree(tree, varTree, reg.SubKey);
 
-            for (int i = 0; i < gList.Nodes.Count; i++)
+            for (int i = 0; i < keyNode.Nodes.Count; i++)
             {
                 // Once every subkey segment is matched, only registry changes at that level are
                 // compared.
                 if (treeChildI == tree.Count)
                 {
-                    if (gList.Nodes[i].Tag is RegChange rc && CompareRegChanges(reg, rc) == 0)
-                        return gList.Nodes[i];
+                    if (keyNode.Nodes[i].Tag is RegChange rc && CompareRegChanges(reg, rc) == 0)
+                        return keyNode.Nodes[i];
                 }
                 else
-                    if (string.Compare(gList.Nodes[i].Text, tree[treeChildI], true) == 0)
+                    if (string.Compare(keyNode.Nodes[i].Text, tree[treeChildI], true) == 0)
                 {
-                    gList = gList.Nodes[i];
+                    keyNode = keyNode.Nodes[i];
                     // Setting -1 restarts the scan at index 0 of the child list after the loop
                     // increments.
                     i = -1;
@@ -586,10 +586,10 @@ namespace obteNix
             //same operation
             if (reg1.RegOperation == reg2.RegOperation)
             {
-                int ch = string.Compare(reg1.ValueName, reg2.ValueName, true);
+                int compare = string.Compare(reg1.ValueName, reg2.ValueName, true);
 
                 //add 32-bit keys after 64-bit keys
-                if (ch == 0 && (reg1.Is32BitKey != reg2.Is32BitKey))
+                if (compare == 0 && (reg1.Is32BitKey != reg2.Is32BitKey))
                 {
                     if (!reg1.Is32BitKey)
                         return -1;
@@ -597,7 +597,7 @@ namespace obteNix
                     return 1;
                 }
 
-                return ch;
+                return compare;
             }
 
             //CreateKey vs. RemoveKey OR RemoveKey vs. CreateKey:  both operations are the same
