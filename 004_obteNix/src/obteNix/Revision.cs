@@ -174,27 +174,27 @@ namespace obteNix
             }
         }
 
-        public void SaveFileStructure(Stream fs, TreeNode d)
+        public void SaveFileStructure(Stream fs, TreeNode folder)
         {
             List<TreeNode> files = new List<TreeNode>();
             List<TreeNode> dirs = new List<TreeNode>();
 
-            GetFilesFolders(d, files, dirs);
+            GetFilesFolders(folder, files, dirs);
 
-            FileFolderInfo tv;
+            FileFolderInfo info;
 
             // Folders are written before files, so a saved tree reloads with folders first
             // regardless of their order on screen.
             foreach (TreeNode td in dirs)
             {
-                tv = (FileFolderInfo)td.Tag;
-                tv.IsExpanded = td.IsExpanded;
+                info = (FileFolderInfo)td.Tag;
+                info.IsExpanded = td.IsExpanded;
                 // Expansion and selection are copied into the info objects just before writing, so
                 // the saved flags reflect the current view, not the state at load time.
-                tv.IsSelected = td == SelectedFilesFolder;
+                info.IsSelected = td == SelectedFilesFolder;
 
                 fs.WriteByte(139);
-                tv.SaveToStream(fs);
+                info.SaveToStream(fs);
                 fs.WriteByte(155);
 
                 SaveFileStructure(fs, td);
@@ -202,23 +202,23 @@ namespace obteNix
 
             foreach (TreeNode tf in files)
             {
-                tv = (FileFolderInfo)tf.Tag;
-                tv.IsExpanded = tf.IsExpanded;
-                tv.IsSelected = tf == SelectedFilesFolder;
+                info = (FileFolderInfo)tf.Tag;
+                info.IsExpanded = tf.IsExpanded;
+                info.IsSelected = tf == SelectedFilesFolder;
 
                 fs.WriteByte(138);
-                tv.SaveToStream(fs);
+                info.SaveToStream(fs);
                 fs.WriteByte(154);
             }
 
             // Only the root writes its own expanded and selected flags; nested nodes carry theirs
             // inside the saved info.
-            if (d.Parent == null)
+            if (folder.Parent == null)
             {
-                if (d.IsExpanded)
+                if (folder.IsExpanded)
                     WriteFiles.WriteBool(fs, 73, true);
 
-                if (d == SelectedFilesFolder)
+                if (folder == SelectedFilesFolder)
                     WriteFiles.WriteBool(fs, 80, true);
             }
 
