@@ -224,7 +224,7 @@ namespace obteNix
 			        {
 				        List<UndoRedoInfo> urs = (List<UndoRedoInfo>)ur.Data;
 				        for (int i = 0; i < urs.Count; i++)
-					        ExecuteFFUndoRedo(urs[i], (i == urs.Count - 1) ? true : false);
+					        ExecuteFFUndoRedo(urs[i], i == urs.Count - 1);
 			        }
 			        else
 				        ExecuteFFUndoRedo(ur, true);
@@ -1688,7 +1688,7 @@ namespace obteNix
             MirrorType temp = (MirrorType)((TreeNode)ur.Data).Tag;
             if (temp != (MirrorType)ur.OtherData)
             {
-                ((TreeNode)ur.Data).Tag = (MirrorType)ur.OtherData;
+                ((TreeNode)ur.Data).Tag = ur.OtherData;
                 SetSiteIcon((TreeNode)ur.Data);
                 ur.OtherData = temp;
                 return true;
@@ -2737,9 +2737,8 @@ namespace obteNix
 
                         rev.SelectedFilesFolder = rev.FilesFolders[(int)SpecialDirectories.basedir];
                         
-                        string strOverwriteVersion = reader.GetAttribute("overwrite");
                         // A missing attribute gives null, which Convert.ToBoolean reads as false.
-                        bool overwriteVersion = Convert.ToBoolean(strOverwriteVersion);
+                        bool overwriteVersion = Convert.ToBoolean(reader.GetAttribute("overwrite"));
                         
                         ReadAddVersion(reader, rev);
 
