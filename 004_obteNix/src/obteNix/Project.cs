@@ -2352,7 +2352,7 @@ namespace obteNix
                                                            Filename = newInfo.CompletePath.Trim(),
                                                            RelativePath = (baseString + newInfo.Name),
                                                            Execute = newInfo.ExecuteFile,
-                                                           RegisterCOMDll = (COMRegistration)((newInfo.RegisterCOM ? 2 : 0) | ((oldInfo != null && oldInfo.RegisterCOM) ? 8 : 0)),
+                                                           RegisterCOMDll = (newInfo.RegisterCOM ? COMRegistration.Register : COMRegistration.NoRegistration) | ((oldInfo != null && oldInfo.RegisterCOM) ? COMRegistration.PreviouslyRegistered : COMRegistration.NoRegistration),
                                                            ExBeforeUpdate = newInfo.ExecuteBefore && allowExBefore,
                                                            WaitForExecution = newInfo.WaitForExecution,
                                                            CommandLineArgs = newInfo.CommandLineSwitch,
@@ -2407,7 +2407,7 @@ namespace obteNix
                                                    {
                                                        RelativePath = baseString + DE.Key,
                                                        DeleteFile = true,
-                                                       RegisterCOMDll = (COMRegistration)(ffinf.RegisterCOM ? 4 : 0)
+                                                       RegisterCOMDll = ffinf.RegisterCOM ? COMRegistration.UnRegister : COMRegistration.NoRegistration
                                                    });
 
                     //some shortcuts will have no previous value(when using OnlyAddShortcutsWhenPrevExisted)
