@@ -1808,35 +1808,35 @@ namespace obteNix
         /// </summary>
         private static string ParseCommandText(string text)
         {
-            int endPos, endBracketPos, startBracketPos = text.LastIndexOf('$');
+            int closeBracketPos, openBracketPos, commandPos = text.LastIndexOf('$');
 
-            if (startBracketPos == -1) return text;
+            if (commandPos == -1) return text;
 
             //if we're here, we found the start of a command
-            string commandToExecute;
+            string result;
             CommandName command;
 
             do
             {
-                endBracketPos = text.IndexOf('(', startBracketPos);
+                openBracketPos = text.IndexOf('(', commandPos);
 
-                if (endBracketPos != -1 && (command = GetCommandName(text.Substring(startBracketPos + 1, endBracketPos - startBracketPos - 1))) != CommandName.NULL)
+                if (openBracketPos != -1 && (command = GetCommandName(text.Substring(commandPos + 1, openBracketPos - commandPos - 1))) != CommandName.NULL)
                 {
-                    endPos = IndexOfNonEnclosed(')', text, endBracketPos);
+                    closeBracketPos = IndexOfNonEnclosed(')', text, openBracketPos);
 
-                    if (endPos != -1)
+                    if (closeBracketPos != -1)
                     {
-                        commandToExecute = ExecuteTextCommand(command, text.Substring(endBracketPos + 1, endPos - endBracketPos - 1));
+                        result = ExecuteTextCommand(command, text.Substring(openBracketPos + 1, closeBracketPos - openBracketPos - 1));
 
                         // The whole "$name(...)" span, closing bracket included, is replaced by
                         // the result.
-                        text = text.Remove(startBracketPos, endPos - startBracketPos + 1);
-                        text = text.Insert(startBracketPos, commandToExecute);
+                        text = text.Remove(commandPos, closeBracketPos - commandPos + 1);
+                        text = text.Insert(commandPos, result);
                     }
                 }
 
-                startBracketPos = LastIndexOfReal('$', text, 0, startBracketPos - 1);
-            } while (startBracketPos != -1);
+                commandPos = LastIndexOfReal('$', text, 0, commandPos - 1);
+            } while (commandPos != -1);
 
             return text;
         }
