@@ -395,19 +395,19 @@ namespace obteNix
         /// </summary>
         private void ExecuteRegUndoRedo(UndoRedoInfo ur)
         {
-            TreeNode tempNode, tempNode2;
+            TreeNode node, parentNode;
 
             switch ((NodeTypeOfChange)ur.TypeOfChange & (~NodeTypeOfChange.IsLastMod))
 	        {
 		        case NodeTypeOfChange.Add:
                     ur.TypeOfChange = NodeTypeOfChange.Remove;
-                    tempNode = CurrentRevision.GetNodeFromRegChange((RegChange)ur.Data);
-                    tempNode2 = tempNode.Parent;
-                    tempNode.Remove();
+                    node = CurrentRevision.GetNodeFromRegChange((RegChange)ur.Data);
+                    parentNode = node.Parent;
+                    node.Remove();
 
                     // After a value node is removed, parent key nodes left with no children are
                     // pruned.
-                    CurrentRevision.RemoveEmptyKeys(tempNode2);
+                    CurrentRevision.RemoveEmptyKeys(parentNode);
                     break;
 
 		        case NodeTypeOfChange.Remove:
@@ -420,13 +420,13 @@ namespace obteNix
 		        // the next run finds it by the new value.
 		        case NodeTypeOfChange.Rename:
 			        object tempData = ur.Data;
-			        tempNode = CurrentRevision.GetNodeFromRegChange((RegChange)ur.Data);
+			        node = CurrentRevision.GetNodeFromRegChange((RegChange)ur.Data);
 
-			        tempNode.Tag = ur.OtherData;
-			        tempNode.Text = CurrentRevision.RegChangeToPretty((RegChange)ur.OtherData);
+			        node.Tag = ur.OtherData;
+			        node.Text = CurrentRevision.RegChangeToPretty((RegChange)ur.OtherData);
 
-			        ((TreeView)ur.ReferenceControl).SelectedNode = tempNode;
-                    tempNode.EnsureVisible();
+			        ((TreeView)ur.ReferenceControl).SelectedNode = node;
+                    node.EnsureVisible();
 
 			        ur.Data = ur.OtherData;
 			        ur.OtherData = tempData;
@@ -1601,14 +1601,14 @@ namespace obteNix
         }
 
 
-        public void RenameListItem(TreeNode item, object obj, TreeView refControl, SiteType type)
+        public void RenameListItem(TreeNode item, object newValue, TreeView refControl, SiteType type)
         {
             UndoRedoInfo ur;
 
             if (type == SiteType.UpdateAction)
-                ur = new UndoRedoInfo(1, 3, CurrentRevision, refControl, item, obj);
+                ur = new UndoRedoInfo(1, 3, CurrentRevision, refControl, item, newValue);
             else
-                ur = new UndoRedoInfo(2, (int)type, null, refControl, item, obj);
+                ur = new UndoRedoInfo(2, (int)type, null, refControl, item, newValue);
 
             ur.TypeOfChange = new object[] { type, NodeTypeOfChange.Rename };
 
@@ -2224,10 +2224,10 @@ namespace obteNix
             workerThread.Start();
 
             // The output list is updated as soon as the build starts, not when it finishes.
-            List<string> updUpdLoc = new List<string>(allUpdateFilenames);
-            updUpdLoc.Add(updateBuilder.ServerFilename);
+            List<string> localFilenames = new List<string>(allUpdateFilenames);
+            localFilenames.Add(updateBuilder.ServerFilename);
 
-            UpdateLocalFilenames = updUpdLoc;
+            UpdateLocalFilenames = localFilenames;
             UpdateLocalFilenamesVersion = Revisions[revisionToIndex].Version;
 
             return true;
@@ -2367,11 +2367,11 @@ namespace obteNix
                 else
                 {
                     //we've got a folder
-                    object[] oldNewNode = (oldRevDir != null && oldRevDir[0] != null) ? (object[])((Hashtable)oldRevDir[0])[newInfo.Name] : null;
+                    object[] oldSubDir = (oldRevDir != null && oldRevDir[0] != null) ? (object[])((Hashtable)oldRevDir[0])[newInfo.Name] : null;
 
-                    DiffRevisions(oldNewNode, newNode, baseString + newNode.Text + '\\', updDetails, allowExBefore);
+                    DiffRevisions(oldSubDir, newNode, baseString + newNode.Text + '\\', updDetails, allowExBefore);
 
-                    if (oldNewNode != null)
+                    if (oldSubDir != null)
                         ((Hashtable)oldRevDir[0]).Remove(newInfo.Name);
                 }
             } //recursion loop
@@ -2783,19 +2783,19 @@ namespace obteNix
                                                 " is missing a 'ver' attribute. E.g. <RemoveVersion ver=\"1.1 beta 1\" />");
 
                         // Without hardfail, removing a version that does not exist is ignored.
-                        bool bufBailOnFailure = Convert.ToBoolean(reader.GetAttribute("hardfail"));
+                        bool bailOnFailure = Convert.ToBoolean(reader.GetAttribute("hardfail"));
 
                         for (int i = 0; i < Revisions.Count; i++)
                         {
                             if (VersionTools.Compare(tempVer, Revisions[i].Version) == 0)
                             {
                                 Revisions.RemoveAt(i);
-                                bufBailOnFailure = false;
+                                bailOnFailure = false;
                                 break;
                             }
                         }
 
-                        if (bufBailOnFailure)
+                        if (bailOnFailure)
                             throw new Exception("Couldn't remove version " + tempVer + " on line " + reader.LineNumber +
                                 ". The version doesn't exist in the project.");
                         #endregion
@@ -3128,18 +3128,18 @@ namespace obteNix
                 return parent;
 
             int pos = path.IndexOf('\\');
-            string subdir1 = (pos != -1) ? path.Substring(0, pos) : path;
-            subdir1 = subdir1.Trim();
+            string subdir = (pos != -1) ? path.Substring(0, pos) : path;
+            subdir = subdir.Trim();
             path = (pos != -1) ? path.Substring(pos + 1) : string.Empty;
 
-            while (subdir1 != string.Empty)
+            while (subdir != string.Empty)
             {
-                FileFolderInfo ffInfo = new FileFolderInfo(subdir1, FileFolderType.Folder);
+                FileFolderInfo ffInfo = new FileFolderInfo(subdir, FileFolderType.Folder);
                 parent = InsertIntoTree(ffInfo, parent, true);
 
                 pos = path.IndexOf('\\');
-                subdir1 = (pos != -1) ? (path.Substring(0, pos)) : path;
-                subdir1 = subdir1.Trim();
+                subdir = (pos != -1) ? (path.Substring(0, pos)) : path;
+                subdir = subdir.Trim();
                 path = (pos != -1) ? path.Substring(pos + 1) : string.Empty;
             }
 
