@@ -562,7 +562,7 @@ namespace obteNix
         public void LoadImageTemplates()
         {
             string filename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates\\ImageTemplates.xml");
-            string filename2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "norleVo\\ImageTemplates.xml");
+            string userFilename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "norleVo\\ImageTemplates.xml");
 
             XmlTextReader reader = null;
             try
@@ -583,7 +583,7 @@ namespace obteNix
 
             try
             {
-                reader = new XmlTextReader(filename2);
+                reader = new XmlTextReader(userFilename);
                 reader.XmlResolver = null;
 
                 //read the templates from the xml file
@@ -628,23 +628,23 @@ namespace obteNix
                 if (i < m_Themes.Count - userTemplates.Count)
                     RelativeToAbsolute(i, Path.GetDirectoryName(filename));
                 else
-                    RelativeToAbsolute(i, Path.GetDirectoryName(filename2));
+                    RelativeToAbsolute(i, Path.GetDirectoryName(userFilename));
             }
         }
 
         public void LoadLanguages()
         {
-            string filename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages\\");
-            string filename2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "norleVo\\Languages\\");
+            string builtInFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages\\");
+            string customFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "norleVo\\Languages\\");
 
             List<string> builtInLanguageFilenames = new List<string>();
             List<string> customLanguageFilenames = new List<string>();
 
-            if (Directory.Exists(filename))
-                builtInLanguageFilenames.AddRange(Directory.GetFiles(filename, "*.xml", SearchOption.TopDirectoryOnly));
+            if (Directory.Exists(builtInFolder))
+                builtInLanguageFilenames.AddRange(Directory.GetFiles(builtInFolder, "*.xml", SearchOption.TopDirectoryOnly));
 
-            if (Directory.Exists(filename2))
-                customLanguageFilenames.AddRange(Directory.GetFiles(filename2, "*.xml", SearchOption.TopDirectoryOnly));
+            if (Directory.Exists(customFolder))
+                customLanguageFilenames.AddRange(Directory.GetFiles(customFolder, "*.xml", SearchOption.TopDirectoryOnly));
 
 
             // English has no file behind it and is always the first built-in language.
@@ -724,24 +724,24 @@ namespace obteNix
         /// </summary>
         void RelativeToAbsolute(int i, string path)
         {
-            ClientTheme tmTemp = m_Themes[i];
+            ClientTheme theme = m_Themes[i];
 
             bool modified = false;
 
-            if (tmTemp.SideFilename != null && !Path.IsPathRooted(tmTemp.SideFilename))
+            if (theme.SideFilename != null && !Path.IsPathRooted(theme.SideFilename))
             {
                 modified = true;
-                tmTemp.SideFilename = Path.Combine(path, tmTemp.SideFilename);
+                theme.SideFilename = Path.Combine(path, theme.SideFilename);
             }
 
-            if (tmTemp.TopFilename != null && !Path.IsPathRooted(tmTemp.TopFilename))
+            if (theme.TopFilename != null && !Path.IsPathRooted(theme.TopFilename))
             {
                 modified = true;
-                tmTemp.TopFilename = Path.Combine(path, tmTemp.TopFilename);
+                theme.TopFilename = Path.Combine(path, theme.TopFilename);
             }
 
             if (modified)
-                m_Themes[i] = tmTemp;
+                m_Themes[i] = theme;
         }
 
         void LoadSettingsFile(Stream fs)
@@ -898,7 +898,7 @@ namespace obteNix
 
         static void ReadTemplateFile(XmlTextReader reader, List<ClientTheme> templates, bool userThemes)
         {
-            ClientTheme tmTemp = new ClientTheme();
+            ClientTheme theme = new ClientTheme();
 
             while (reader.Read())
             {
@@ -906,10 +906,10 @@ namespace obteNix
                 // same object, so the list entry sees it.
                 if (reader.NodeType == XmlNodeType.Element && reader.LocalName.Equals("Template"))
                 {
-                    ReadTemplateNode(reader, tmTemp);
-                    templates.Add(tmTemp);
-                    tmTemp.UserTheme = userThemes;
-                    tmTemp = new ClientTheme();
+                    ReadTemplateNode(reader, theme);
+                    templates.Add(theme);
+                    theme.UserTheme = userThemes;
+                    theme = new ClientTheme();
                 }
 
             }
@@ -917,7 +917,7 @@ namespace obteNix
             reader.Close();
         }
 
-        static void ReadTemplateNode(XmlTextReader reader, ClientTheme tempTempl)
+        static void ReadTemplateNode(XmlTextReader reader, ClientTheme theme)
         {
             while (reader.Read())
             {
@@ -937,18 +937,18 @@ namespace obteNix
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     if (reader.LocalName.Equals("Name"))
-                        tempTempl.Name = reader.ReadString();
+                        theme.Name = reader.ReadString();
                     else if (reader.LocalName.Equals("Overrides"))
-                        tempTempl.OverridesName = reader.ReadString();
+                        theme.OverridesName = reader.ReadString();
                     else if (reader.LocalName.Equals("TopImage"))
-                        ReadTopImage(reader, tempTempl);
+                        ReadTopImage(reader, theme);
                     else if (reader.LocalName.Equals("SideImage"))
-                        ReadSideImage(reader, tempTempl);
+                        ReadSideImage(reader, theme);
                 }
             }
         }
 
-        static void ReadSideImage(XmlTextReader reader, ClientTheme tempTempl)
+        static void ReadSideImage(XmlTextReader reader, ClientTheme theme)
         {
             while (reader.Read())
             {
@@ -965,12 +965,12 @@ namespace obteNix
                 if (reader.NodeType == XmlNodeType.Element &&
                     reader.LocalName.Equals("Filename"))
                 {
-                    tempTempl.SideFilename = reader.ReadString();
+                    theme.SideFilename = reader.ReadString();
                 }
             }
         }
 
-        static void ReadTopImage(XmlTextReader reader, ClientTheme tempTempl)
+        static void ReadTopImage(XmlTextReader reader, ClientTheme theme)
         {
             while (reader.Read())
             {
@@ -998,22 +998,22 @@ namespace obteNix
                         {
                             // Align is parsed case-insensitively, and any value that does not
                             // parse falls back to Left.
-                            tempTempl.Align = (ImageAlign)Enum.Parse(typeof(ImageAlign), reader.ReadString(), true);
+                            theme.Align = (ImageAlign)Enum.Parse(typeof(ImageAlign), reader.ReadString(), true);
                         }
                         catch (Exception)
                         {
-                            tempTempl.Align = ImageAlign.Left;
+                            theme.Align = ImageAlign.Left;
                         }
                     }
 
                     if (reader.LocalName.Equals("Filename"))
-                        tempTempl.TopFilename = reader.ReadString();
+                        theme.TopFilename = reader.ReadString();
                     else if (reader.LocalName.Equals("Indent"))
-                        tempTempl.TextIndent = Convert.ToInt32(reader.ReadString());
+                        theme.TextIndent = Convert.ToInt32(reader.ReadString());
                     else if (reader.LocalName.Equals("Color"))
-                        tempTempl.TextColor = reader.ReadString();
+                        theme.TextColor = reader.ReadString();
                     else if (reader.LocalName.Equals("HideDiv"))
-                        tempTempl.HideHeaderDivider = true;
+                        theme.HideHeaderDivider = true;
                 }
             }
 
