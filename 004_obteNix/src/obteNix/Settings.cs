@@ -746,9 +746,9 @@ namespace obteNix
 
         void LoadSettingsFile(Stream fs)
         {
-            // num indexes the last history entry added by tag 65. Tags 66 and 67 write into
-            // History[num], so a 66 or 67 with no preceding 65 would index -1.
-            int num = -1;
+            // The index of the last history entry added by tag 65. Tags 66 and 67 write into
+            // History[historyIndex], so a 66 or 67 with no preceding 65 would index -1.
+            int historyIndex = -1;
 
             if (!ReadFiles.IsHeaderValid(fs, "IUSTFV2"))
             {
@@ -843,13 +843,13 @@ namespace obteNix
                         break;
                     case 65:
                         History.Add(new ProjectHistory(ReadFiles.ReadDeprecatedString(fs)));
-                        num++;
+                        historyIndex++;
                         break;
                     case 66:
-                        History[num].FullDirectory = ReadFiles.ReadDeprecatedString(fs);
+                        History[historyIndex].FullDirectory = ReadFiles.ReadDeprecatedString(fs);
                         break;
                     case 67:
-                        History[num].DateModified = ReadFiles.ReadDateTime(fs);
+                        History[historyIndex].DateModified = ReadFiles.ReadDateTime(fs);
                         break;
 
                     //version 2.5.3 and earlier stuff
