@@ -2017,7 +2017,7 @@ namespace obteNix
             return retVal;
         }
 
-        #region Build Client
+        #region Build Update
 
         //true if succeeded, false otherwise
         public bool BuildUpdate(int revisionFromIndex, int revisionToIndex, UpdateBuilder updateBuilder)
