@@ -28,12 +28,12 @@ internal class TeardropGeometry : GeometryFactory
 	{
 		Rect rect = this.Bounds;
 		ArcPosition position = this.Direction;
-		double length = BarShapeSpec.GetLength(rect, position);
-		double radius = Math.Min(BarShapeSpec.GetBreadth(rect, position), length) / 2d;
+		double length = TriangleGeometry.GetLength(rect, position);
+		double radius = Math.Min(TriangleGeometry.GetBreadth(rect, position), length) / 2d;
 		PathFigure figure = new PathFigure();
-		figure.StartPoint = BarShapeSpec.GetPoint(rect, position, length, 0d);
-		figure.Segments.Add(new LineSegment(BarShapeSpec.GetPoint(rect, position, radius, -radius), true));
-		figure.Segments.Add(new ArcSegment(BarShapeSpec.GetPoint(rect, position, radius, radius), new Size(radius, radius), 0d, false, SweepDirection.Counterclockwise, true));
+		figure.StartPoint = TriangleGeometry.GetPoint(rect, position, length, 0d);
+		figure.Segments.Add(new LineSegment(TriangleGeometry.GetPoint(rect, position, radius, -radius), true));
+		figure.Segments.Add(new ArcSegment(TriangleGeometry.GetPoint(rect, position, radius, radius), new Size(radius, radius), 0d, false, SweepDirection.Counterclockwise, true));
 		figure.IsClosed = true;
 		PathGeometry geometry = new PathGeometry();
 		geometry.Figures.Add(figure);

@@ -163,9 +163,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					case PointerMarkerType.DoubleTriangleBar:
 						double tbarSize = Math.Min(rect.Width, rect.Height);
 						GeometryGroup tbarGeometry = new GeometryGroup();
-						tbarGeometry.Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left - tbarSize / 2, rect.Top + rect.Height / 2 - tbarSize / 2), new Size(tbarSize, tbarSize)), Sharpness.Blunt, ArcPosition.Inside)));
+						tbarGeometry.Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left - tbarSize / 2, rect.Top + rect.Height / 2 - tbarSize / 2), new Size(tbarSize, tbarSize)), Sharpness.Blunt, ArcPosition.Inside)));
 						tbarGeometry.Children.Add(new RectangleGeometry(new Rect(new Point(rect.Left + tbarSize / 2, rect.Top + rect.Height / 2 - tbarSize / 6), new Size(rect.Width - tbarSize, tbarSize / 3))));
-						tbarGeometry.Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left + rect.Width - tbarSize / 2, rect.Top + rect.Height / 2 - tbarSize / 2), new Size(tbarSize, tbarSize)), Sharpness.Blunt, ArcPosition.Outside)));
+						tbarGeometry.Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left + rect.Width - tbarSize / 2, rect.Top + rect.Height / 2 - tbarSize / 2), new Size(tbarSize, tbarSize)), Sharpness.Blunt, ArcPosition.Outside)));
 						markerGeometry = tbarGeometry;
 						break;
 
@@ -186,19 +186,19 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 						break;
 
 					case PointerMarkerType.SwordBlunt:
-						markerGeometry = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Blunt, arcPosition));
+						markerGeometry = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Blunt, arcPosition));
 						break;
 
 					case PointerMarkerType.SwordSharp:
-						markerGeometry = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Sharp, arcPosition));
+						markerGeometry = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Sharp, arcPosition));
 						break;
 
 					case PointerMarkerType.TriangleBlunt:
-						markerGeometry = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Blunt, arcPosition));
+						markerGeometry = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Blunt, arcPosition));
 						break;
 
 					case PointerMarkerType.TriangleSharp:
-						markerGeometry = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Sharp, arcPosition));
+						markerGeometry = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Sharp, arcPosition));
 						break;
 				}
 

@@ -127,13 +127,13 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.TriangleBlunt:
-                        geom = GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        geom = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, geom, 2, 2, valueAngle);
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.TriangleSharp:
-                        geom = GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        geom = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, geom, 2, 2, valueAngle);
                         drawingContext.DrawGeometry(Background, borderPen, geom);
@@ -159,7 +159,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                      case PointerNeedleType.PivotTriangleBlunt:
                         CombinedGeometry ptb = new CombinedGeometry();
                         ptb.GeometryCombineMode = GeometryCombineMode.Union;
-                        ptb.Geometry1 = GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        ptb.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
                         ptb.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                        if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, ptb, 2, 2, valueAngle);
@@ -168,20 +168,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                     case PointerNeedleType.PivotTriangleSharp:
                         CombinedGeometry pts = new CombinedGeometry();
                         pts.GeometryCombineMode = GeometryCombineMode.Union;
-                        pts.Geometry1 = GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        pts.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
                         pts.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, pts, 2, 2, valueAngle);
                         drawingContext.DrawGeometry(Background, borderPen, pts);
                         break;
                     case PointerNeedleType.SwordBlunt:
-                        geom = GeometryFactory.GetGeometry(new SwordShapeSpec(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        geom = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, geom, 2, 2, valueAngle);
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.SwordSharp:
-                        geom = GeometryFactory.GetGeometry(new SwordShapeSpec(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        geom = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, geom, 2, 2, valueAngle);
                         drawingContext.DrawGeometry(Background, borderPen, geom);
@@ -189,7 +189,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                     case PointerNeedleType.PivotSwordBlunt:
                         CombinedGeometry psb = new CombinedGeometry();
                         psb.GeometryCombineMode = GeometryCombineMode.Union;
-                        psb.Geometry1 = GeometryFactory.GetGeometry(new SwordShapeSpec(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        psb.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
                         psb.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, psb, 2, 2, valueAngle);
@@ -198,7 +198,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                     case PointerNeedleType.PivotSwordSharp:
                         CombinedGeometry pss = new CombinedGeometry();
                         pss.GeometryCombineMode = GeometryCombineMode.Union;
-                        pss.Geometry1 = GeometryFactory.GetGeometry(new SwordShapeSpec(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        pss.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
                         pss.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
                             ShadowHelper.DrawShadow(drawingContext, pss, 2, 2, valueAngle);

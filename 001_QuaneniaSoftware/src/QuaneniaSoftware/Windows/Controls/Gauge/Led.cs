@@ -399,28 +399,28 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					geometry = new EllipseGeometry(center, ledRadius, ledRadius);
 					break;
 				case LedType.TriangleBluntDown:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Bottom));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Bottom));
 					break;
 				case LedType.TriangleBluntLeft:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Left));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Left));
 					break;
 				case LedType.TriangleBluntRight:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Right));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Right));
 					break;
 				case LedType.TriangleBluntUp:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Top));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Top));
 					break;
 				case LedType.TriangleSharpDown:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Bottom));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Bottom));
 					break;
 				case LedType.TriangleSharpLeft:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Left));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Left));
 					break;
 				case LedType.TriangleSharpRight:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Right));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Right));
 					break;
 				case LedType.TriangleSharpUp:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Top));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Top));
 					break;
 				case LedType.Rectangle:
 					geometry = GeometryFactory.GetGeometry(new RoundedRectangleShape(center, ledRadius, 0, 0, false));
@@ -441,28 +441,28 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					geometry = GeometryFactory.GetGeometry(new RadialSector(center, ledRadius));
 					break;
 				case LedType.SwordBluntDown:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Bottom));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Bottom));
 					break;
 				case LedType.SwordBluntLeft:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Left));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Left));
 					break;
 				case LedType.SwordBluntRight:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Right));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Right));
 					break;
 				case LedType.SwordBluntUp:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Blunt, ArcPosition.Top));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Blunt, ArcPosition.Top));
 					break;
 				case LedType.SwordSharpDown:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Bottom));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Bottom));
 					break;
 				case LedType.SwordSharpLeft:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Left));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Left));
 					break;
 				case LedType.SwordSharpRight:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Right));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Right));
 					break;
 				case LedType.SwordSharpUp:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(center, ledRadius, Sharpness.Sharp, ArcPosition.Top));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(center, ledRadius, Sharpness.Sharp, ArcPosition.Top));
 					break;
 				case LedType.TeardropDown:
 					geometry = GeometryFactory.GetGeometry(new TeardropGeometry(center, ledRadius, ArcPosition.Bottom));

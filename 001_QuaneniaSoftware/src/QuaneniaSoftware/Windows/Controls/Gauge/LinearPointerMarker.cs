@@ -217,14 +217,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					double minValue = Math.Min(rect.Width, rect.Height);
 					pointer = new GeometryGroup();
 					if (this.Orientation == Orientation.Horizontal) {
-						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Top)));
+						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Top)));
 						((GeometryGroup)pointer).Children.Add(new RectangleGeometry(new Rect(new Point(rect.Left + minValue / 3, rect.Top + minValue), new Size(minValue / 3, rect.Height - minValue))));
-						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left, rect.Bottom), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Bottom)));
+						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left, rect.Bottom), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Bottom)));
 					}
 					else if (this.Orientation == Orientation.Vertical) {
-						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Left)));
+						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Left)));
 						((GeometryGroup)pointer).Children.Add(new RectangleGeometry(new Rect(new Point(rect.Left + minValue, rect.Top + minValue / 3), new Size(rect.Width - minValue, minValue / 3))));
-						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new BarShapeSpec(new Rect(new Point(rect.Left + rect.Width, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Right)));
+						((GeometryGroup)pointer).Children.Add(GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(new Point(rect.Left + rect.Width, rect.Top), new Size(minValue, minValue)), Sharpness.Blunt, ArcPosition.Right)));
 					}
 					break;
 				}
@@ -238,16 +238,16 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					pointer = new RectangleGeometry(rect, 3, 3);
 					break;
 				case PointerMarkerType.SwordBlunt:
-					pointer = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Blunt, position));
+					pointer = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Blunt, position));
 					break;
 				case PointerMarkerType.SwordSharp:
-					pointer = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Sharp, position));
+					pointer = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Sharp, position));
 					break;
 				case PointerMarkerType.TriangleBlunt:
-					pointer = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Blunt, position));
+					pointer = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Blunt, position));
 					break;
 				case PointerMarkerType.TriangleSharp:
-					pointer = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Sharp, position));
+					pointer = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Sharp, position));
 					break;
 				case PointerMarkerType.CustomImage:
 					imagePointer = this.ImageSource;

@@ -155,16 +155,16 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 					g = new RectangleGeometry(rect, 2, 2);
 					break;
 				case TickMarkType.SwordBlunt:
-					g = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Blunt, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
+					g = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Blunt, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
 					break;
 				case TickMarkType.SwordSharp:
-					g = GeometryFactory.GetGeometry(new SwordShapeSpec(rect, Sharpness.Sharp, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
+					g = GeometryFactory.GetGeometry(new SwordGeometry(rect, Sharpness.Sharp, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
 					break;
 				case TickMarkType.TriangleBlunt:
-					g = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Blunt, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
+					g = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Blunt, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
 					break;
 				case TickMarkType.TriangleSharp:
-					g = GeometryFactory.GetGeometry(new BarShapeSpec(rect, Sharpness.Sharp, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
+					g = GeometryFactory.GetGeometry(new TriangleGeometry(rect, Sharpness.Sharp, this.ScalePlacement == ScalePlacement.Outside ? ArcPosition.Start : ArcPosition.End));
 					break;
 				case TickMarkType.CustomImage:
 					image = this.ImageSource;

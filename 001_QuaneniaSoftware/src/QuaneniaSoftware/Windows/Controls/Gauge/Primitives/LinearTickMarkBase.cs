@@ -151,16 +151,16 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					geometry = new RectangleGeometry(geometryBounds, 2, 2);
 					break;
 				case TickMarkType.SwordSharp:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(geometryBounds, Sharpness.Sharp, geometryPosition));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(geometryBounds, Sharpness.Sharp, geometryPosition));
 					break;
 				case TickMarkType.SwordBlunt:
-					geometry = GeometryFactory.GetGeometry(new SwordShapeSpec(geometryBounds, Sharpness.Blunt, geometryPosition));
+					geometry = GeometryFactory.GetGeometry(new SwordGeometry(geometryBounds, Sharpness.Blunt, geometryPosition));
 					break;
 				case TickMarkType.TriangleSharp:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(geometryBounds, Sharpness.Sharp, geometryPosition));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(geometryBounds, Sharpness.Sharp, geometryPosition));
 					break;
 				case TickMarkType.TriangleBlunt:
-					geometry = GeometryFactory.GetGeometry(new BarShapeSpec(geometryBounds, Sharpness.Blunt, geometryPosition));
+					geometry = GeometryFactory.GetGeometry(new TriangleGeometry(geometryBounds, Sharpness.Blunt, geometryPosition));
 					break;
 			}
 

@@ -8,20 +8,20 @@ using QuaneniaSoftware.Windows.Controls.Gauge;
 /// Triangle inside Bounds whose tip lies at the middle of the side named by Direction and whose
 /// base is the opposite side. A blunt triangle has its tip cut off, leaving a third of the base.
 /// </summary>
-internal class BarShapeSpec : GeometryFactory
+internal class TriangleGeometry : GeometryFactory
 {
 	private Rect bounds;
 	private Sharpness sharpness;
 	private ArcPosition direction;
 
-	public BarShapeSpec(Rect bounds, Sharpness sharpness, ArcPosition direction)
+	public TriangleGeometry(Rect bounds, Sharpness sharpness, ArcPosition direction)
 	{
 		this.Bounds = bounds;
 		this.Sharpness = sharpness;
 		this.Direction = direction;
 	}
 
-	public BarShapeSpec(Point center, double radius, Sharpness sharpness, ArcPosition direction)
+	public TriangleGeometry(Point center, double radius, Sharpness sharpness, ArcPosition direction)
 		: this(new Rect(AlgorithmHelper.GetPointOnCircle(center, radius, 225), AlgorithmHelper.GetPointOnCircle(center, radius, 45)), sharpness, direction)
 	{
 	}
