@@ -4,44 +4,42 @@ using System.Windows.Media;
 using QuaneniaSoftware.Windows.Controls.Gauge;
 
 /// <summary>
-/// Rectangle with elliptical corners of CornerRadius by Height. With IsRounded false it falls back
+/// Rectangle with elliptical corners of CornerRadius by CornerHeight. With IsClipped false it falls back
 /// to the platform's rounded RectangleGeometry using the same radii.
 /// </summary>
 internal class RoundedRectangleShape : GeometryFactory
 {
-	private bool isRounded;
+	private bool isClipped;
 	private Rect bounds;
 	private double cornerRadius;
-	private double height;
+	private double cornerHeight;
 
-	public RoundedRectangleShape(Rect bounds, double cornerRadius, double height, bool isRounded)
+	public RoundedRectangleShape(Rect bounds, double cornerRadius, double cornerHeight, bool isClipped)
 	{
 		this.Bounds = bounds;
 		this.CornerRadius = cornerRadius;
-		this.Height = height;
-		this.IsRounded = isRounded;
+		this.CornerHeight = cornerHeight;
+		this.IsClipped = isClipped;
 	}
 
-	public RoundedRectangleShape(Point center, double radius, double cornerRadius, double height, bool isRounded)
+	public RoundedRectangleShape(Point center, double radius, double cornerRadius, double cornerHeight, bool isClipped)
 	{
 		// Corners at 225 and 45 degrees span the square inscribed in the circle. For example,
 		// radius 10 gives a side of about 14.14.
-		Point p3 = AlgorithmHelper.GetPointOnCircle(center, radius, 225d);
-		Point p = AlgorithmHelper.GetPointOnCircle(center, radius, 45d);
-		this.Bounds = new Rect(p3, p);
+		Point startCorner = AlgorithmHelper.GetPointOnCircle(center, radius, 225d);
+		Point endCorner = AlgorithmHelper.GetPointOnCircle(center, radius, 45d);
+		this.Bounds = new Rect(startCorner, endCorner);
 		this.CornerRadius = cornerRadius;
-		this.Height = height;
-		this.IsRounded = isRounded;
+		this.CornerHeight = cornerHeight;
+		this.IsClipped = isClipped;
 	}
 
 	public override Geometry CreateGeometry()
 	{
 		Rect rect = this.Bounds;
 		double radiusX = this.CornerRadius;
-		// Height is the vertical corner radius here, not the rectangle height, which comes from
-		// Bounds.
-		double radiusY = this.Height;
-		if (this.IsRounded)
+		double radiusY = this.CornerHeight;
+		if (this.IsClipped)
 		{
 			Size size = new Size(radiusX, radiusY);
 			PathFigure figure = new PathFigure();
@@ -66,10 +64,10 @@ internal class RoundedRectangleShape : GeometryFactory
 		return new RectangleGeometry(this.Bounds, radiusX, radiusY);
 	}
 
-	public bool IsRounded
+	public bool IsClipped
 	{
-		get { return this.isRounded; }
-		set { this.isRounded = value; }
+		get { return this.isClipped; }
+		set { this.isClipped = value; }
 	}
 
 	public Rect Bounds
@@ -84,9 +82,9 @@ internal class RoundedRectangleShape : GeometryFactory
 		set { this.cornerRadius = value; }
 	}
 
-	public double Height
+	public double CornerHeight
 	{
-		get { return this.height; }
-		set { this.height = value; }
+		get { return this.cornerHeight; }
+		set { this.cornerHeight = value; }
 	}
 }
