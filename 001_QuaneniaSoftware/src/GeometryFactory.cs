@@ -43,12 +43,12 @@ internal class ArcGeometry : GeometryFactory {
 	/// <summary>
 	/// Initializes a new instance of a <see cref="ArcGeometry"/> class.
 	/// </summary>
-	public ArcGeometry(Point center, double outerRadius, double innerRadius, double endRadius, double startRadius, double startAngle, double sweepAngle) {
+	public ArcGeometry(Point center, double outerRadius, double innerRadius, double endOuterRadius, double endInnerRadius, double startAngle, double sweepAngle) {
 		this.Center = center;
 		this.OuterRadius = outerRadius;
 		this.InnerRadius = innerRadius;
-		this.EndRadius = endRadius;
-		this.StartRadius = startRadius;
+		this.EndOuterRadius = endOuterRadius;
+		this.EndInnerRadius = endInnerRadius;
 		this.StartAngle = startAngle;
 		this.SweepAngle = sweepAngle;
 	}
@@ -71,12 +71,12 @@ internal class ArcGeometry : GeometryFactory {
 	/// <summary>
 	/// Gets/sets the outer radius at the end of the arc.
 	/// </summary>
-	public double EndRadius { get; set; }
+	public double EndOuterRadius { get; set; }
 
 	/// <summary>
 	/// Gets/sets the inner radius at the end of the arc.
 	/// </summary>
-	public double StartRadius { get; set; }
+	public double EndInnerRadius { get; set; }
 
 	/// <summary>
 	/// Gets/sets the start angle.
@@ -105,8 +105,8 @@ internal class ArcGeometry : GeometryFactory {
 			return group;
 		}
 
-		double endRadius = this.EndRadius;
-		double startRadius = this.StartRadius;
+		double endOuterRadius = this.EndOuterRadius;
+		double endInnerRadius = this.EndInnerRadius;
 		
 		// Get start and end angles
 		double startAngle = AlgorithmHelper.NormalizeAngle(this.StartAngle);
@@ -117,30 +117,30 @@ internal class ArcGeometry : GeometryFactory {
 		figure.StartPoint = AlgorithmHelper.GetPointOnCircle(this.Center, outerRadius, startAngle);
 
 		// Outer edge
-		if (endRadius == outerRadius)
+		if (endOuterRadius == outerRadius)
 			figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, outerRadius, endAngle), new Size(outerRadius, outerRadius), 0, (angle >= 180), SweepDirection.Clockwise, true));
 		else {
 			// The radius changes along the arc, so approximate it one degree at a time
 			int steps = (int)angle;
-			double radiusStep = (endRadius - outerRadius) / angle;
+			double radiusStep = (endOuterRadius - outerRadius) / angle;
 			double radius = outerRadius + radiusStep;
 			for (int step = 1; step < steps - 1; step++) {
 				figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, radius, startAngle + step), new Size(radius, radius), 0, false, SweepDirection.Clockwise, true));
 				radius += radiusStep;
 			}
-			figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, endRadius, endAngle), new Size(endRadius, endRadius), 0, false, SweepDirection.Clockwise, true));
+			figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, endOuterRadius, endAngle), new Size(endOuterRadius, endOuterRadius), 0, false, SweepDirection.Clockwise, true));
 		}
 
-		figure.Segments.Add(new LineSegment(AlgorithmHelper.GetPointOnCircle(this.Center, startRadius, endAngle), true));
+		figure.Segments.Add(new LineSegment(AlgorithmHelper.GetPointOnCircle(this.Center, endInnerRadius, endAngle), true));
 
 		// Inner edge
-		if (startRadius == innerRadius)
+		if (endInnerRadius == innerRadius)
 			figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, innerRadius, startAngle), new Size(innerRadius, innerRadius), 0, (angle >= 180), SweepDirection.Counterclockwise, true));
 		else {
 			// The radius changes along the arc, so approximate it one degree at a time
 			int steps = (int)angle;
-			double radiusStep = (innerRadius - startRadius) / angle;
-			double radius = startRadius + radiusStep;
+			double radiusStep = (innerRadius - endInnerRadius) / angle;
+			double radius = endInnerRadius + radiusStep;
 			for (int step = 1; step < steps - 1; step++) {
 				figure.Segments.Add(new ArcSegment(AlgorithmHelper.GetPointOnCircle(this.Center, radius, endAngle - step), new Size(radius, radius), 0, false, SweepDirection.Counterclockwise, true));
 				radius += radiusStep;

@@ -127,8 +127,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 			
 			double innerRadius = 0d;
 			double outerRadius = 0d;
-			double startInnerGradientRadius = 0d;
-			double startOuterGradientRadius = 0d;
+			double endInnerRadius = 0d;
+			double endOuterRadius = 0d;
 			double scaleOffset = ScaleOffset.GetPixels(Radius);
 
 			ScalePlacement placement = this.ScalePlacement;
@@ -137,21 +137,21 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 					double insideRadius = Radius - ScaleBarExtent - scaleOffset;
 					innerRadius = insideRadius - startExtent;
 					outerRadius = insideRadius;
-					startInnerGradientRadius = insideRadius - endExtent;
-					startOuterGradientRadius = insideRadius;
+					endInnerRadius = insideRadius - endExtent;
+					endOuterRadius = insideRadius;
 					break;
 				case ScalePlacement.Outside:
 					innerRadius = Radius + scaleOffset;
 					outerRadius = innerRadius + startExtent;
-					startInnerGradientRadius = innerRadius;
-					startOuterGradientRadius = innerRadius + endExtent;
+					endInnerRadius = innerRadius;
+					endOuterRadius = innerRadius + endExtent;
 					break;
 				case ScalePlacement.Overlay:
 					double overlayRadius = Radius - ScaleBarExtent / 2 + scaleOffset;
 					innerRadius = overlayRadius - (startExtent / 2);
 					outerRadius = overlayRadius + (startExtent / 2);
-					startInnerGradientRadius = overlayRadius - (endExtent / 2);
-					startOuterGradientRadius = overlayRadius + (endExtent / 2);
+					endInnerRadius = overlayRadius - (endExtent / 2);
+					endOuterRadius = overlayRadius + (endExtent / 2);
 					break;
 			}
 
@@ -168,12 +168,12 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				outerRadius = 0d;
 			if (innerRadius < 0d)
 				innerRadius = 0d;
-			if (startOuterGradientRadius < 0d)
-				startOuterGradientRadius = 0d;
-			if (startInnerGradientRadius < 0d)
-				startInnerGradientRadius = 0d;
+			if (endOuterRadius < 0d)
+				endOuterRadius = 0d;
+			if (endInnerRadius < 0d)
+				endInnerRadius = 0d;
 
-			Geometry mapGeometry = GeometryFactory.GetGeometry(new ArcGeometry(renderCenter, outerRadius, innerRadius, startOuterGradientRadius, startInnerGradientRadius, startAngle, sweepAngle));
+			Geometry mapGeometry = GeometryFactory.GetGeometry(new ArcGeometry(renderCenter, outerRadius, innerRadius, endOuterRadius, endInnerRadius, startAngle, sweepAngle));
 			
 			// Draw a drop shadow
 			if (this.HasDropShadow)
