@@ -10,9 +10,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		/// <summary>
 		/// Calculates the angle (in degrees) of the line running from the first point to the second point.
 		/// </summary>
-		public static double GetVectorAngle(Point pt1, Point pt2) {
-			double dx = pt2.X - pt1.X;
-			double dy = pt2.Y - pt1.Y;
+		public static double GetVectorAngle(Point startPoint, Point endPoint) {
+			double dx = endPoint.X - startPoint.X;
+			double dy = endPoint.Y - startPoint.Y;
 			// Check if the angle is 0, 90, 180 or 270 degrees
 			// Otherwise we run into trouble with the Tan function
 			if (dx > 0 && dy == 0) {

@@ -122,17 +122,17 @@ public class CircularPointerCap : CircularPointerBase
 					Thickness = BorderWidth
 				};
 			}
-			bool flag = false;
+			bool isEffectEnabled = false;
 			Color color = Colors.Transparent;
 			if (Background is SolidColorBrush solidColorBrush)
 			{
-				flag = IsBackgroundEffectEnabled;
+				isEffectEnabled = IsBackgroundEffectEnabled;
 				color = solidColorBrush.Color;
 			}
 			Unit pointerExtent = PointerExtent;
 			double pixels = pointerExtent.GetPixels(base.Radius);
-			double num = pixels / 2.0;
-			Rect rect = new Rect(new Point(point.X - num, point.Y - num), new Size(pixels, pixels));
+			double halfExtent = pixels / 2.0;
+			Rect rect = new Rect(new Point(point.X - halfExtent, point.Y - halfExtent), new Size(pixels, pixels));
 			Geometry geometry;
 			Brush brush;
 			switch (CapType)
@@ -144,7 +144,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(color, 2f), color, LinearGradientType.TopToBottom);
 					if (brush.CanFreeze)
@@ -174,7 +174,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = new SolidColorBrush(color);
 					if (brush.CanFreeze)
@@ -213,7 +213,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(color, 5f), color, LinearGradientType.TopToBottom);
 					if (brush.CanFreeze)
@@ -243,7 +243,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(Colors.White, ColorHelper.ScaleColor(color, 5f), LinearGradientType.BottomToTop, 1);
 					if (brush.CanFreeze)
@@ -282,7 +282,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(color, 2f), color, LinearGradientType.TopToBottom);
 					if (brush.CanFreeze)
@@ -312,7 +312,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = new SolidColorBrush(color);
 					if (brush.CanFreeze)
@@ -351,7 +351,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(color, 5f), color, LinearGradientType.TopToBottom);
 					if (brush.CanFreeze)
@@ -381,7 +381,7 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					ShadowHelper.DrawShadow(drawingContext, geometry, 2.0, 2.0, valueAngle);
 				}
-				if (flag)
+				if (isEffectEnabled)
 				{
 					brush = LinearGradientBrushExtension.CreateBrush(Colors.White, ColorHelper.ScaleColor(color, 5f), LinearGradientType.BottomToTop, 1);
 					if (brush.CanFreeze)
@@ -420,8 +420,8 @@ public class CircularPointerCap : CircularPointerBase
 				{
 					break;
 				}
-				Rect rect2 = new Rect(point.X - imageSource.Width / 2.0, point.Y - imageSource.Height / 2.0, imageSource.Width, imageSource.Height);
-				ImageDrawing drawing = new ImageDrawing(imageSource, rect2);
+				Rect imageRect = new Rect(point.X - imageSource.Width / 2.0, point.Y - imageSource.Height / 2.0, imageSource.Width, imageSource.Height);
+				ImageDrawing drawing = new ImageDrawing(imageSource, imageRect);
 				drawingContext.DrawDrawing(drawing);
 				break;
 			}
@@ -432,13 +432,13 @@ public class CircularPointerCap : CircularPointerBase
 					break;
 				}
 				Rect bounds = Geometry.Bounds;
-				double num2 = rect.Left + rect.Width / 2.0 - (bounds.Left + bounds.Width / 2.0);
-				double num3 = rect.Top + rect.Height / 2.0 - (bounds.Top + bounds.Height / 2.0);
+				double translateX = rect.Left + rect.Width / 2.0 - (bounds.Left + bounds.Width / 2.0);
+				double translateY = rect.Top + rect.Height / 2.0 - (bounds.Top + bounds.Height / 2.0);
 				double scaleX = rect.Width / bounds.Width;
 				double scaleY = rect.Height / bounds.Height;
 				TransformGroup transformGroup = new TransformGroup();
 				transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, bounds.Left + bounds.Width / 2.0, bounds.Top + bounds.Height / 2.0));
-				transformGroup.Children.Add(new TranslateTransform(num2, num3));
+				transformGroup.Children.Add(new TranslateTransform(translateX, translateY));
 				drawingContext.PushTransform(transformGroup);
 				try
 				{

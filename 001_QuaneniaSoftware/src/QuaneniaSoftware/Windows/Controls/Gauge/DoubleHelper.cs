@@ -23,9 +23,9 @@ internal static class DoubleHelper
 		// The tolerance grows with the magnitude of the inputs: the summed absolute values plus
 		// 10, times double epsilon. Two values near zero may therefore differ by about 2.2e-15 and
 		// still count as equal.
-		double num = ((Math.Abs(first) + Math.Abs(second)) + 10.0) * 2.2204460492503131E-16;
-		double num2 = first - second;
-		return ((-num < num2) && (num > num2));
+		double tolerance = ((Math.Abs(first) + Math.Abs(second)) + 10.0) * 2.2204460492503131E-16;
+		double difference = first - second;
+		return ((-tolerance < difference) && (tolerance > difference));
 	}
 
 	/// <summary>
