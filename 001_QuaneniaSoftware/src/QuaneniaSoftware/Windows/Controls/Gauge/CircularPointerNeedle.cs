@@ -139,40 +139,40 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.PivotRectangle:
-                        CombinedGeometry czz = new CombinedGeometry();
-                        czz.GeometryCombineMode = GeometryCombineMode.Union;
-                        czz.Geometry1 = new RectangleGeometry(new Rect(pt.X - w*0.2, pt.Y - h/2, w, h));
-                        czz.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y-h, h*2, h*2));
+                        CombinedGeometry pivotRectangle = new CombinedGeometry();
+                        pivotRectangle.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotRectangle.Geometry1 = new RectangleGeometry(new Rect(pt.X - w*0.2, pt.Y - h/2, w, h));
+                        pivotRectangle.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y-h, h*2, h*2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, czz, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, czz);
+                            ShadowHelper.DrawShadow(drawingContext, pivotRectangle, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotRectangle);
                         break;
                     case PointerNeedleType.PivotRoundedRectangle:
-                        CombinedGeometry pr = new CombinedGeometry();
-                        pr.GeometryCombineMode = GeometryCombineMode.Union;
-                        pr.Geometry1 = new RectangleGeometry(new Rect(pt.X - w*0.2, pt.Y - h/2, w, h), 3, 3);
-                        pr.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotRoundedRectangle = new CombinedGeometry();
+                        pivotRoundedRectangle.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotRoundedRectangle.Geometry1 = new RectangleGeometry(new Rect(pt.X - w*0.2, pt.Y - h/2, w, h), 3, 3);
+                        pivotRoundedRectangle.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, pr, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, pr);
+                            ShadowHelper.DrawShadow(drawingContext, pivotRoundedRectangle, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotRoundedRectangle);
                         break;
                      case PointerNeedleType.PivotTriangleBlunt:
-                        CombinedGeometry ptb = new CombinedGeometry();
-                        ptb.GeometryCombineMode = GeometryCombineMode.Union;
-                        ptb.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
-                        ptb.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotTriangleBlunt = new CombinedGeometry();
+                        pivotTriangleBlunt.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotTriangleBlunt.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        pivotTriangleBlunt.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                        if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, ptb, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, ptb);
+                            ShadowHelper.DrawShadow(drawingContext, pivotTriangleBlunt, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotTriangleBlunt);
                         break;
                     case PointerNeedleType.PivotTriangleSharp:
-                        CombinedGeometry pts = new CombinedGeometry();
-                        pts.GeometryCombineMode = GeometryCombineMode.Union;
-                        pts.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
-                        pts.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotTriangleSharp = new CombinedGeometry();
+                        pivotTriangleSharp.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotTriangleSharp.Geometry1 = GeometryFactory.GetGeometry(new TriangleGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        pivotTriangleSharp.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, pts, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, pts);
+                            ShadowHelper.DrawShadow(drawingContext, pivotTriangleSharp, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotTriangleSharp);
                         break;
                     case PointerNeedleType.SwordBlunt:
                         geom = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
@@ -187,22 +187,22 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.PivotSwordBlunt:
-                        CombinedGeometry psb = new CombinedGeometry();
-                        psb.GeometryCombineMode = GeometryCombineMode.Union;
-                        psb.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
-                        psb.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotSwordBlunt = new CombinedGeometry();
+                        pivotSwordBlunt.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotSwordBlunt.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Blunt, ArcPosition.End));
+                        pivotSwordBlunt.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, psb, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, psb);
+                            ShadowHelper.DrawShadow(drawingContext, pivotSwordBlunt, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotSwordBlunt);
                         break;
                     case PointerNeedleType.PivotSwordSharp:
-                        CombinedGeometry pss = new CombinedGeometry();
-                        pss.GeometryCombineMode = GeometryCombineMode.Union;
-                        pss.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
-                        pss.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotSwordSharp = new CombinedGeometry();
+                        pivotSwordSharp.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotSwordSharp.Geometry1 = GeometryFactory.GetGeometry(new SwordGeometry(new Rect(pt.X - w * 0.2, pt.Y - h / 2, w, h), Sharpness.Sharp, ArcPosition.End));
+                        pivotSwordSharp.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, pss, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, pss);
+                            ShadowHelper.DrawShadow(drawingContext, pivotSwordSharp, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotSwordSharp);
                         break;
                     case PointerNeedleType.Teardrop:
                         geom = GeometryFactory.GetGeometry(new TeardropGeometry(new Rect(pt.X, pt.Y - h/ 2, w, h), ArcPosition.End));
@@ -211,13 +211,13 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
                         drawingContext.DrawGeometry(Background, borderPen, geom);
                         break;
                     case PointerNeedleType.PivotTeardrop:
-                        CombinedGeometry pt2t = new CombinedGeometry();
-                        pt2t.GeometryCombineMode = GeometryCombineMode.Union;
-                        pt2t.Geometry1 = GeometryFactory.GetGeometry(new TeardropGeometry(new Rect(pt.X - w * 0.2, pt.Y - h/2, w, h), ArcPosition.End));
-                        pt2t.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
+                        CombinedGeometry pivotTeardrop = new CombinedGeometry();
+                        pivotTeardrop.GeometryCombineMode = GeometryCombineMode.Union;
+                        pivotTeardrop.Geometry1 = GeometryFactory.GetGeometry(new TeardropGeometry(new Rect(pt.X - w * 0.2, pt.Y - h/2, w, h), ArcPosition.End));
+                        pivotTeardrop.Geometry2 = new EllipseGeometry(new Rect(pt.X - h, pt.Y - h, h * 2, h * 2));
                         if (HasDropShadow)
-                            ShadowHelper.DrawShadow(drawingContext, pt2t, 2, 2, valueAngle);
-                        drawingContext.DrawGeometry(Background, borderPen, pt2t);
+                            ShadowHelper.DrawShadow(drawingContext, pivotTeardrop, 2, 2, valueAngle);
+                        drawingContext.DrawGeometry(Background, borderPen, pivotTeardrop);
                         break;
                     case PointerNeedleType.Knob:
                         geom = GeometryFactory.GetGeometry(new GearGeometry(

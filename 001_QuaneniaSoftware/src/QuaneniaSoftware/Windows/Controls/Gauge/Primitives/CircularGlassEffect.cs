@@ -53,9 +53,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(radialGradientBrush, null, geometry);
 					break;
 				case CircularGlassType.Fan:
-					double calculateNumber = radius / 13;
-					double subtractNumber = calculateNumber * 0.6;
-					double innerNobCircleRadius = radius - subtractNumber;
+					double outerRim = radius / 13;
+					double rimInset = outerRim * 0.6;
+					double innerNobCircleRadius = radius - rimInset;
 
 					SolidColorBrush blackBrush = new SolidColorBrush(Colors.Black);
 					blackBrush.Opacity = 0.75;
@@ -77,8 +77,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					circularGearBackBrush.Opacity = 0.75;
 					if (circularGearBackBrush.CanFreeze) circularGearBackBrush.Freeze();
 
-					Geometry fandOuterOuterGeometry = Geometry.Combine(GeometryFactory.GetGeometry(new GearGeometry(gearRect, 5, 12)), GeometryFactory.GetGeometry(new GearGeometry(gearRectSmall, 5, 12)), GeometryCombineMode.Exclude, null);
-					drawingContext.DrawGeometry(circularGearBackBrush, null, fandOuterOuterGeometry);
+					Geometry gearRingGeometry = Geometry.Combine(GeometryFactory.GetGeometry(new GearGeometry(gearRect, 5, 12)), GeometryFactory.GetGeometry(new GearGeometry(gearRectSmall, 5, 12)), GeometryCombineMode.Exclude, null);
+					drawingContext.DrawGeometry(circularGearBackBrush, null, gearRingGeometry);
 					geometry = GeometryFactory.GetGeometry(new GearGeometry(gearRectSmall, 5, 12));
 					drawingContext.DrawGeometry(radialGradientBrush, null, geometry);
 					break;
