@@ -90,7 +90,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		/// <summary>
 		/// Identifies the <see cref="Led.LedOnOpacity"/> dependency property.
 		/// </summary>
-		public static readonly DependencyProperty LedOnOpacityProperty = DependencyProperty.Register("LedOnOpacity", typeof(double), typeof(Led), new FrameworkPropertyMetadata(1.0, new PropertyChangedCallback(OnLedOnPacityPropertyChanged)), new ValidateValueCallback(ValidateOpacity));
+		public static readonly DependencyProperty LedOnOpacityProperty = DependencyProperty.Register("LedOnOpacity", typeof(double), typeof(Led), new FrameworkPropertyMetadata(1.0, new PropertyChangedCallback(OnLedOnOpacityPropertyChanged)), new ValidateValueCallback(ValidateOpacity));
 		
 		/// <summary>
 		/// Occurs when the LedState property is changed.
@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		/// Event data that is issued by any event that tracks changes to the effective 
 		/// value of this property.
 		/// </param>
-		private static void OnLedOnPacityPropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e) {
+		private static void OnLedOnOpacityPropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e) {
 			Led led = o as Led;
 			if (led != null) led.UpdateLedOpacity();
 		}
@@ -567,29 +567,29 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				return;
 			}
 
-			double blinkOpacity = 0.0;
+			double blinkMilliseconds = 0.0;
 			Duration blinkDuration = this.BlinkInterval;
 
 			if (blinkDuration.HasTimeSpan) {
-				blinkOpacity = blinkDuration.TimeSpan.TotalMilliseconds;
+				blinkMilliseconds = blinkDuration.TimeSpan.TotalMilliseconds;
 			}
-			blinkDuration = new Duration(TimeSpan.FromMilliseconds(Math.Max(blinkOpacity * 0.2, 50.0)));
+			blinkDuration = new Duration(TimeSpan.FromMilliseconds(Math.Max(blinkMilliseconds * 0.2, 50.0)));
 
 			if (LedState.On == this.LedState) {
-				DoubleAnimation toOffPartAnimation = new DoubleAnimation();
-				toOffPartAnimation.To = this.LedOnOpacity;
-				toOffPartAnimation.Duration = blinkDuration;
-				Storyboard.SetTargetProperty(toOffPartAnimation, new PropertyPath(LedOpacityProperty));
-				this.ledBlinkingOnOffStoryboard.Children.Add(toOffPartAnimation);
+				DoubleAnimation toOnPartAnimation = new DoubleAnimation();
+				toOnPartAnimation.To = this.LedOnOpacity;
+				toOnPartAnimation.Duration = blinkDuration;
+				Storyboard.SetTargetProperty(toOnPartAnimation, new PropertyPath(LedOpacityProperty));
+				this.ledBlinkingOnOffStoryboard.Children.Add(toOnPartAnimation);
 				this.ledBlinkingOnOffStoryboard.ClearValue(Timeline.DurationProperty);
 				this.ledBlinkingOnOffStoryboard.ClearValue(Timeline.RepeatBehaviorProperty);
 			}
 			else if (LedState.Off == this.LedState) {
-				DoubleAnimation toOnPartAnimation = new DoubleAnimation();
-				toOnPartAnimation.To = this.LedOffOpacity;
-				toOnPartAnimation.Duration = blinkDuration;
-				Storyboard.SetTargetProperty(toOnPartAnimation, new PropertyPath(LedOpacityProperty));
-				this.ledBlinkingOnOffStoryboard.Children.Add(toOnPartAnimation);
+				DoubleAnimation toOffPartAnimation = new DoubleAnimation();
+				toOffPartAnimation.To = this.LedOffOpacity;
+				toOffPartAnimation.Duration = blinkDuration;
+				Storyboard.SetTargetProperty(toOffPartAnimation, new PropertyPath(LedOpacityProperty));
+				this.ledBlinkingOnOffStoryboard.Children.Add(toOffPartAnimation);
 				this.ledBlinkingOnOffStoryboard.ClearValue(Timeline.DurationProperty);
 				this.ledBlinkingOnOffStoryboard.ClearValue(Timeline.RepeatBehaviorProperty);
 			}
@@ -600,13 +600,13 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				Storyboard.SetTargetProperty(toOnPartAnimation, new PropertyPath(LedOpacityProperty));
 				this.ledBlinkingOnOffStoryboard.Children.Add(toOnPartAnimation);
 				DoubleAnimation toOffPartAnimation = new DoubleAnimation();
-				toOffPartAnimation.BeginTime = TimeSpan.FromMilliseconds(blinkOpacity);
+				toOffPartAnimation.BeginTime = TimeSpan.FromMilliseconds(blinkMilliseconds);
 				toOffPartAnimation.To = this.LedOffOpacity;
 				toOffPartAnimation.Duration = blinkDuration;
 				Storyboard.SetTargetProperty(toOffPartAnimation, new PropertyPath(LedOpacityProperty));
 				this.ledBlinkingOnOffStoryboard.Children.Add(toOffPartAnimation);
 
-				this.ledBlinkingOnOffStoryboard.Duration = new Duration(TimeSpan.FromMilliseconds(blinkOpacity * 2.0));
+				this.ledBlinkingOnOffStoryboard.Duration = new Duration(TimeSpan.FromMilliseconds(blinkMilliseconds * 2.0));
 				this.ledBlinkingOnOffStoryboard.RepeatBehavior = RepeatBehavior.Forever;
 			}
 
