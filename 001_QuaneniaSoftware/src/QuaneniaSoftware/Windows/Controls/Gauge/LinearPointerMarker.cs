@@ -134,27 +134,27 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				}
 			}
 			else {
-				double actualScaleBarAscent = this.ScaleBarExtent;
-				double scaleBarExtent = this.ScaleBarAscent;
-				double pointerExtent = this.PointerAscent.GetPixels(this.ActualHeight);
-				double pointerAscent = this.PointerExtent.GetPixels(this.ActualWidth);
-				rect.X = arrangeCenter.Width - (actualScaleBarAscent / 2) - (pointerAscent / 2) + valueExtent;
-				rect.Width = pointerAscent;
-				rect.Height = pointerExtent;
+				double scaleBarExtent = this.ScaleBarExtent;
+				double scaleBarAscent = this.ScaleBarAscent;
+				double pointerHeight = this.PointerAscent.GetPixels(this.ActualHeight);
+				double pointerWidth = this.PointerExtent.GetPixels(this.ActualWidth);
+				rect.X = arrangeCenter.Width - (scaleBarExtent / 2) - (pointerWidth / 2) + valueExtent;
+				rect.Width = pointerWidth;
+				rect.Height = pointerHeight;
 				double offset = this.ScaleOffset.GetPixels(this.ActualHeight);
 
 				// Position the marker relative to the scale bar
 				switch (this.ScalePlacement) {
 					case ScalePlacement.Overlay:
-						rect.Y = arrangeCenter.Height - (pointerExtent / 2) - offset;
+						rect.Y = arrangeCenter.Height - (pointerHeight / 2) - offset;
 						position = ArcPosition.Bottom;
 						break;
 					case ScalePlacement.Inside:
-						rect.Y = arrangeCenter.Height + (scaleBarExtent / 2) + offset;
+						rect.Y = arrangeCenter.Height + (scaleBarAscent / 2) + offset;
 						position = ArcPosition.Bottom;
 						break;
 					case ScalePlacement.Outside:
-						rect.Y = arrangeCenter.Height - (scaleBarExtent / 2) - pointerExtent - offset;
+						rect.Y = arrangeCenter.Height - (scaleBarAscent / 2) - pointerHeight - offset;
 						position = ArcPosition.Top;
 						break;
 				}

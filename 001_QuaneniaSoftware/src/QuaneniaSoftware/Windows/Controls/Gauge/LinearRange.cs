@@ -109,9 +109,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 
 			var maximum = this.Maximum;
 			var minimum = this.Minimum;
-			var surface = this.StartValue - minimum;
-			var area = this.EndValue - minimum;
-			if (surface == area)
+			var startDistance = this.StartValue - minimum;
+			var endDistance = this.EndValue - minimum;
+			if (startDistance == endDistance)
 				return;
 
 			var corner1 = new Point();
@@ -123,8 +123,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				var startAscent = this.StartAscent.GetPixels(this.ActualHeight);
 				var endAscent = this.EndAscent.GetPixels(this.ActualHeight);
 
-				if (area < surface) {
-					this.Swap(ref surface, ref area);
+				if (endDistance < startDistance) {
+					this.Swap(ref startDistance, ref endDistance);
 					this.Swap(ref startAscent, ref endAscent);
 				}
 
@@ -133,26 +133,26 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				var slope = barExtent / (maximum - minimum);
 
 				if (IsLogarithmic) {
-					var base0 = LogarithmicBase;
-					var start0 = 0d;
+					var logBase = LogarithmicBase;
+					var logMinimum = 0d;
 					if (minimum != 0)
-						start0 = Math.Log(minimum, base0);
+						logMinimum = Math.Log(minimum, logBase);
 
-					slope = barExtent / (Math.Log(maximum, base0) - start0);
-					surface = Math.Log(surface + minimum, base0) - start0;
-					area = Math.Log(area + minimum, base0) - start0;
+					slope = barExtent / (Math.Log(maximum, logBase) - logMinimum);
+					startDistance = Math.Log(startDistance + minimum, logBase) - logMinimum;
+					endDistance = Math.Log(endDistance + minimum, logBase) - logMinimum;
 				}
 
 				// Align positions along the scale
 				if (IsReversed) {
 					var x = center.X + barExtent / 2;
-					corner4.X = corner1.X = x - surface * slope;
-					corner3.X = corner2.X = x - area * slope;
+					corner4.X = corner1.X = x - startDistance * slope;
+					corner3.X = corner2.X = x - endDistance * slope;
 				}
 				else {
 					var x = center.X - barExtent / 2;
-					corner4.X = corner1.X = x + surface * slope;
-					corner3.X = corner2.X = x + area * slope;
+					corner4.X = corner1.X = x + startDistance * slope;
+					corner3.X = corner2.X = x + endDistance * slope;
 				}
 
 				// Align ascents
@@ -191,8 +191,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				var startAscent = this.StartAscent.GetPixels(this.ActualWidth);
 				var endAscent = this.EndAscent.GetPixels(this.ActualWidth);
 
-				if (area < surface) {
-					this.Swap(ref surface, ref area);
+				if (endDistance < startDistance) {
+					this.Swap(ref startDistance, ref endDistance);
 					this.Swap(ref startAscent, ref endAscent);
 				}
 
@@ -201,48 +201,48 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 				var slope = barExtent / (maximum - minimum);
 
 				if (IsLogarithmic) {
-					var base0 = LogarithmicBase;
-					var start0 = 0d;
+					var logBase = LogarithmicBase;
+					var logMinimum = 0d;
 					if (minimum != 0)
-						start0 = Math.Log(minimum, base0);
+						logMinimum = Math.Log(minimum, logBase);
 
-					slope = barExtent / (Math.Log(maximum, base0) - start0);
-					surface = Math.Log(surface + minimum, base0) - start0;
-					area = Math.Log(area + minimum, base0) - start0;
+					slope = barExtent / (Math.Log(maximum, logBase) - logMinimum);
+					startDistance = Math.Log(startDistance + minimum, logBase) - logMinimum;
+					endDistance = Math.Log(endDistance + minimum, logBase) - logMinimum;
 				}
 
 				// Align positions along the scale
 				if (IsReversed) {
 					var y = center.Y - barExtent / 2;
-					corner2.Y = corner1.Y = y + area * slope;
-					corner3.Y = corner4.Y = y + surface * slope;
+					corner2.Y = corner1.Y = y + endDistance * slope;
+					corner3.Y = corner4.Y = y + startDistance * slope;
 				}
 				else {
 					var y = center.Y + barExtent / 2;
-					corner2.Y = corner1.Y = y - area * slope;
-					corner3.Y = corner4.Y = y - surface * slope;
+					corner2.Y = corner1.Y = y - endDistance * slope;
+					corner3.Y = corner4.Y = y - startDistance * slope;
 				}
 
 				// Align ascents
-				var extent = this.ScaleOffset.GetPixels(this.ActualWidth);
+				var offset = this.ScaleOffset.GetPixels(this.ActualWidth);
 
 				switch (this.ScalePlacement) {
 					case ScalePlacement.Inside:
-						var insideX = center.X - extent;
+						var insideX = center.X - offset;
 						corner3.X = corner2.X = insideX - barAscent / 2;
 						corner1.X = corner2.X - endAscent;
 						corner4.X = corner3.X - startAscent;
 						break;
 
 					case ScalePlacement.Outside:
-						var outsideX = center.X + extent;
+						var outsideX = center.X + offset;
 						corner4.X = corner1.X = outsideX + barAscent / 2;
 						corner2.X = corner1.X + endAscent;
 						corner3.X = corner4.X + startAscent;
 						break;
 						
 					case ScalePlacement.Overlay:
-						var overlayX = center.X + extent;
+						var overlayX = center.X + offset;
 						corner1.X = overlayX - endAscent / 2;
 						corner2.X = overlayX + endAscent / 2;
 						corner4.X = overlayX - startAscent / 2;
