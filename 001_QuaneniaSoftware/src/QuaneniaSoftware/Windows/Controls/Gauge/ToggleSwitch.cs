@@ -582,10 +582,10 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 				Brush tipBrush = TipBrush;
 				SolidColorBrush tipSolidColorBrush = tipBrush as SolidColorBrush;
 				if (IsSwitchEffectEnabled && tipSolidColorBrush != null) {
-					double normalCornerRadius = (SwitchOffset + 1) / 2;
+					double normalizedOffset = (SwitchOffset + 1) / 2;
 
 					RadialGradientBrush normalBrush = new RadialGradientBrush();
-					normalBrush.GradientOrigin = new Point(0.35D + normalCornerRadius * 0.05, 0.1D + normalCornerRadius * 0.2);
+					normalBrush.GradientOrigin = new Point(0.35D + normalizedOffset * 0.05, 0.1D + normalizedOffset * 0.2);
 					normalBrush.GradientStops.Add(new GradientStop(Color.FromArgb(255, 255, 255, 255), 0));
 					normalBrush.GradientStops.Add(new GradientStop(tipSolidColorBrush.Color, 0.812));
 					if (normalBrush.CanFreeze)

@@ -445,12 +445,12 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 						var leftOffset = actualSize.X - (bounds.Left + (bounds.Width / 2));
 						var topOffset = actualSize.Y - (bounds.Top + (bounds.Height / 2));
-						var xOffset = actualRadius * 2 / bounds.Width;
-						var yOffset = actualRadius * 2 / bounds.Height;
+						var scaleX = actualRadius * 2 / bounds.Width;
+						var scaleY = actualRadius * 2 / bounds.Height;
 
 						var transformGroup = new TransformGroup();
 						transformGroup.Children.Add(new TranslateTransform(leftOffset, topOffset));
-						transformGroup.Children.Add(new ScaleTransform(xOffset, yOffset, actualSize.X, actualSize.Y));
+						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, actualSize.X, actualSize.Y));
 						drawingContext.PushTransform(transformGroup);
 						
 						// Create the area brush
@@ -1136,12 +1136,12 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 						var leftOffset = actualSize.X - (bounds.Left + (bounds.Width / 2));
 						var topOffset = actualSize.Y - (bounds.Top + (bounds.Height / 2));
-						var xOffset = outerRadius * 2 / bounds.Width;
-						var yOffset = outerRadius * 2 / bounds.Height;
+						var scaleX = outerRadius * 2 / bounds.Width;
+						var scaleY = outerRadius * 2 / bounds.Height;
 
 						var transformGroup = new TransformGroup();
 						transformGroup.Children.Add(new TranslateTransform(leftOffset, topOffset));
-						transformGroup.Children.Add(new ScaleTransform(xOffset, yOffset, actualSize.X, actualSize.Y));
+						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, actualSize.X, actualSize.Y));
 						drawingContext.PushTransform(transformGroup);
 						
 						// Create the area brush

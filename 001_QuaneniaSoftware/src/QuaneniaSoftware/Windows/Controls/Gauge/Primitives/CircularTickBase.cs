@@ -42,7 +42,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
     internal DoubleCollection GetAllTickValues(double start, double end, DoubleCollection fullList) {
       // The majors are computed with both end ticks suppressed. They serve only as the set of
       // values the minors must avoid.
-      DoubleCollection result = GetMajorTickValues(
+      DoubleCollection majorValues = GetMajorTickValues(
         start, 
         end, 
         fullList, 
@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
       // Minor values that coincide with a major value are dropped, so each position gets only one
       // tick.
-      DoubleHelper.RemoveMatchingValues(minorIntervals, result);
+      DoubleHelper.RemoveMatchingValues(minorIntervals, majorValues);
       return minorIntervals;
     }
 

@@ -188,7 +188,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 							drawingContext.PushTransform(new RotateTransform(angle, center.X, center.Y));
 							try
 							{
-								double moveDistance = 0, moveDistance2 = 0;
+								double offsetX = 0, offsetY = 0;
 								var tickAngle = this.Angle;
 
 								switch (textOrientation)
@@ -200,17 +200,17 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 										if (this.ScalePlacement != ScalePlacement.Overlay)
 										{
 											var point = AlgorithmHelper.GetPointOnCircle(new Point(), 1, tickAngle);
-											moveDistance = (Math.Abs(point.X) * rect.Width / 2) + (Math.Abs(point.Y) * rect.Height / 2);
+											offsetX = (Math.Abs(point.X) * rect.Width / 2) + (Math.Abs(point.Y) * rect.Height / 2);
 											if (this.ScalePlacement == ScalePlacement.Inside)
-												moveDistance *= -1;
+												offsetX *= -1;
 										}
 										break;
 									case TextOrientation.Rotated:
 										tickAngle += 90;
 										if (this.ScalePlacement == ScalePlacement.Inside)
-											moveDistance = rect.Height / -2;
+											offsetX = rect.Height / -2;
 										else if (this.ScalePlacement == ScalePlacement.Outside)
-											moveDistance = rect.Height / 2;
+											offsetX = rect.Height / 2;
 										break;
 									case TextOrientation.RotatedAdjusted:
 										tickAngle += 90;
@@ -220,17 +220,17 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 											tickAngle += 180;
 
 										if (this.ScalePlacement == ScalePlacement.Inside)
-											moveDistance = rect.Height / -2;
+											offsetX = rect.Height / -2;
 										else if (this.ScalePlacement == ScalePlacement.Outside)
-											moveDistance = rect.Height / 2;
+											offsetX = rect.Height / 2;
 										break;
 								}
 
 								var transformGroup = new TransformGroup();
 								if (0 != tickAngle)
 									transformGroup.Children.Add(new RotateTransform(tickAngle, valueCenter.X, valueCenter.Y));
-								if (0 != moveDistance || 0 != moveDistance2)
-									transformGroup.Children.Add(new TranslateTransform(moveDistance, moveDistance2));
+								if (0 != offsetX || 0 != offsetY)
+									transformGroup.Children.Add(new TranslateTransform(offsetX, offsetY));
 
 								drawingContext.PushTransform(transformGroup);
 								try

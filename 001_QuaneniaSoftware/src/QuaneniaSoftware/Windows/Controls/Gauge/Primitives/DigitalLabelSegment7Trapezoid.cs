@@ -564,8 +564,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 					// The dot diameter is 60% of the cell width, inset by 20% so that it is
 					// centred. With a width of 10, the dot is 6 across, starts at Left + 2 and
 					// sits on the bottom edge.
-					double h = (bounds.Width * 0.6);
-					double x1 = bounds.Left + (bounds.Width * 0.2);
+					double size = (bounds.Width * 0.6);
+					double left = bounds.Left + (bounds.Width * 0.2);
 
 					// The Pop in the finally block keeps the push and pop calls balanced even if
 					// drawing throws. An unbalanced stack would apply the opacity to later
@@ -573,8 +573,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 					drawingContext.PushOpacity(LedOpacity);
 					try
 					{
-						var segment = new System.Windows.Media.EllipseGeometry(new Rect(x1, bounds.Bottom - h, h, h));
-						drawingContext.DrawGeometry(Foreground, null, segment);
+						var dot = new System.Windows.Media.EllipseGeometry(new Rect(left, bounds.Bottom - size, size, size));
+						drawingContext.DrawGeometry(Foreground, null, dot);
 					}
 					finally
 					{
@@ -584,20 +584,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 					// unlit segments.
 					return;
 				case ':':
-					h = (bounds.Width * 0.6);
-					x1 = bounds.Left + (bounds.Width * 0.2);
+					size = (bounds.Width * 0.6);
+					left = bounds.Left + (bounds.Width * 0.2);
 
 					drawingContext.PushOpacity(LedOpacity);
 					try
 					{
 						// The two dots are centred at one quarter and three quarters of the cell
-						// height. The h/2 offset turns each centre into the top of its bounding
+						// height. The size/2 offset turns each centre into the top of its bounding
 						// square.
-						var segment1 = new System.Windows.Media.EllipseGeometry(new Rect(x1, bounds.Top + (bounds.Height / 4) - (h / 2), h, h));
-						drawingContext.DrawGeometry(Foreground, null, segment1);
+						var dot = new System.Windows.Media.EllipseGeometry(new Rect(left, bounds.Top + (bounds.Height / 4) - (size / 2), size, size));
+						drawingContext.DrawGeometry(Foreground, null, dot);
 
-						segment1 = new System.Windows.Media.EllipseGeometry(new Rect(x1, bounds.Top + (bounds.Height * 0.75) - (h / 2), h, h));
-						drawingContext.DrawGeometry(Foreground, null, segment1);
+						dot = new System.Windows.Media.EllipseGeometry(new Rect(left, bounds.Top + (bounds.Height * 0.75) - (size / 2), size, size));
+						drawingContext.DrawGeometry(Foreground, null, dot);
 					}
 					finally
 					{

@@ -76,12 +76,12 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		/// </summary>
 		protected override double CalculateValue(Point point) {
 			if (this.Orientation == Orientation.Horizontal) {
-				double offsetTop = this.ActualWidth / 2d - this.ScaleBarExtent / 2d;
-				return this.CalculateValue(Math.Max(point.X - offsetTop, 0));
+				double barStart = this.ActualWidth / 2d - this.ScaleBarExtent / 2d;
+				return this.CalculateValue(Math.Max(point.X - barStart, 0));
 			}
 			else {
-				double offsetTop = this.ActualHeight / 2d + this.ScaleBarExtent / 2d;
-				return this.CalculateValue(Math.Max(offsetTop - point.Y, 0));
+				double barStart = this.ActualHeight / 2d + this.ScaleBarExtent / 2d;
+				return this.CalculateValue(Math.Max(barStart - point.Y, 0));
 			}
 		}
 

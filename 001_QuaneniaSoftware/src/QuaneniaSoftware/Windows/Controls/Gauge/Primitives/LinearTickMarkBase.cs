@@ -79,18 +79,18 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				double graphicWidth = this.TickMarkAscent.GetPixels(this.ActualWidth);
 				double graphicHeight = this.TickMarkExtent.GetPixels(this.ActualHeight);
 				double graphicTop = origin.Y + this.ScaleBarExtent / 2 - graphicHeight / 2;
-				double toCenter = this.ScaleOffset.GetPixels(this.ActualWidth);
+				double scaleOffset = this.ScaleOffset.GetPixels(this.ActualWidth);
 				switch (this.ScalePlacement) {
 					case ScalePlacement.Inside:
-						geometryBounds = new Rect(origin.X - this.ScaleBarAscent / 2 - graphicWidth - toCenter, graphicTop, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(origin.X - this.ScaleBarAscent / 2 - graphicWidth - scaleOffset, graphicTop, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Right;
 						break;
 					case ScalePlacement.Outside:
-						geometryBounds = new Rect(origin.X + this.ScaleBarAscent / 2 + toCenter, graphicTop, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(origin.X + this.ScaleBarAscent / 2 + scaleOffset, graphicTop, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Left;
 						break;
 					case ScalePlacement.Overlay:
-						geometryBounds = new Rect(origin.X - graphicWidth / 2 + toCenter, graphicTop, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(origin.X - graphicWidth / 2 + scaleOffset, graphicTop, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Right;
 						break;
 				}
@@ -99,18 +99,18 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				double graphicWidth = this.TickMarkExtent.GetPixels(this.ActualWidth);
 				double graphicHeight = this.TickMarkAscent.GetPixels(this.ActualHeight);
 				double graphicLeft = origin.X - this.ScaleBarExtent / 2 - graphicWidth / 2;
-				double toCenter = this.ScaleOffset.GetPixels(this.ActualHeight);
+				double scaleOffset = this.ScaleOffset.GetPixels(this.ActualHeight);
 				switch (this.ScalePlacement) {
 					case ScalePlacement.Inside:
-						geometryBounds = new Rect(graphicLeft, origin.Y + this.ScaleBarAscent / 2 + toCenter, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(graphicLeft, origin.Y + this.ScaleBarAscent / 2 + scaleOffset, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Top;
 						break;
 					case ScalePlacement.Outside:
-						geometryBounds = new Rect(graphicLeft, origin.Y - this.ScaleBarAscent / 2 - graphicHeight - toCenter, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(graphicLeft, origin.Y - this.ScaleBarAscent / 2 - graphicHeight - scaleOffset, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Bottom;
 						break;
 					case ScalePlacement.Overlay:
-						geometryBounds = new Rect(graphicLeft, origin.Y - graphicHeight / 2 - toCenter, graphicWidth, graphicHeight);
+						geometryBounds = new Rect(graphicLeft, origin.Y - graphicHeight / 2 - scaleOffset, graphicWidth, graphicHeight);
 						geometryPosition = ArcPosition.Top;
 						break;
 				}
@@ -122,7 +122,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 			// Setup image
 			ImageSource imageSource = null;
-			Transform imageTransform = null;
+			Transform transform = null;
 
 			switch (this.TickMarkType) {
 				case TickMarkType.CustomGeometry:
@@ -132,7 +132,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 						TransformGroup transformGroup = new TransformGroup();
 						transformGroup.Children.Add(new TranslateTransform(center.X - (customBounds.Left + customBounds.Width / 2), center.Y - (customBounds.Top + customBounds.Height / 2)));
 						transformGroup.Children.Add(new ScaleTransform(geometryBounds.Width / customBounds.Width, geometryBounds.Height / customBounds.Height, center.X, center.Y));
-						imageTransform = transformGroup;
+						transform = transformGroup;
 					}
 					break;
 				case TickMarkType.CustomImage:
@@ -165,7 +165,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			}
 
 			// Calculate the rotation of each tick mark
-			double valueOffset = AlgorithmHelper.NormalizeAngle(this.Angle);
+			double angle = AlgorithmHelper.NormalizeAngle(this.Angle);
 
 			// Render the tick marks
 			DoubleCollection values = this.GetValues();
@@ -175,13 +175,13 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					if (this.Orientation == Orientation.Vertical) drawingContext.PushTransform(new TranslateTransform(0, -extent));
 					else drawingContext.PushTransform(new TranslateTransform(extent, 0));
 					try {
-						drawingContext.PushTransform(new RotateTransform(valueOffset, center.X, center.Y));
+						drawingContext.PushTransform(new RotateTransform(angle, center.X, center.Y));
 						try {
 							// Draw the graphic
-							if (imageTransform != null) drawingContext.PushTransform(imageTransform);
+							if (transform != null) drawingContext.PushTransform(transform);
 							try {
 								if (geometry != null) {
-									if (this.HasDropShadow) ShadowHelper.DrawShadow(drawingContext, geometry, 2, 2, valueOffset);
+									if (this.HasDropShadow) ShadowHelper.DrawShadow(drawingContext, geometry, 2, 2, angle);
 									drawingContext.DrawGeometry(this.Background, pen, geometry);
 								}
 								else if (imageSource != null) {
@@ -193,7 +193,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 								}
 							}
 							finally {
-								if (imageTransform != null) drawingContext.Pop();
+								if (transform != null) drawingContext.Pop();
 							}
 						}
 						finally {
