@@ -424,7 +424,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			if (CircularBackgroundType.None == this.BackgroundType) return;
 
 			// Get the basics
-			var actualSize = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
+			var center = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
 			var outerRadius = this.Radius.GetPixels(Math.Min(this.ActualWidth / 2, this.ActualHeight / 2));
 			var outerRim = outerRadius / 13;
 			var isBackgroundEffectEnabled = false;
@@ -443,14 +443,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 						var actualRadius = outerRadius * BackgroundRadiusRatio;
 						var bounds = geometry.Bounds;
 
-						var leftOffset = actualSize.X - (bounds.Left + (bounds.Width / 2));
-						var topOffset = actualSize.Y - (bounds.Top + (bounds.Height / 2));
+						var leftOffset = center.X - (bounds.Left + (bounds.Width / 2));
+						var topOffset = center.Y - (bounds.Top + (bounds.Height / 2));
 						var scaleX = actualRadius * 2 / bounds.Width;
 						var scaleY = actualRadius * 2 / bounds.Height;
 
 						var transformGroup = new TransformGroup();
 						transformGroup.Children.Add(new TranslateTransform(leftOffset, topOffset));
-						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, actualSize.X, actualSize.Y));
+						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, center.X, center.Y));
 						drawingContext.PushTransform(transformGroup);
 						
 						// Create the area brush
@@ -475,14 +475,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					var imageSource = this.BackgroundImageSource;
 					if (imageSource != null) {
 						var actualRadius = outerRadius * BackgroundRadiusRatio;
-						var imageDrawing = new System.Windows.Media.ImageDrawing(imageSource, new Rect(actualSize.X - (1.414 * actualRadius / 2), actualSize.Y - (1.414 * actualRadius / 2), 1.414 * actualRadius, 1.414 * actualRadius));
+						var imageDrawing = new System.Windows.Media.ImageDrawing(imageSource, new Rect(center.X - (1.414 * actualRadius / 2), center.Y - (1.414 * actualRadius / 2), 1.414 * actualRadius, 1.414 * actualRadius));
 						drawingContext.DrawDrawing(imageDrawing);
 					}
 					break;
 				}
 				case CircularBackgroundType.CircularDarkEdge: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var backgroundGeometry = new System.Windows.Media.EllipseGeometry(actualSize, actualRadius, actualRadius);
+					var backgroundGeometry = new System.Windows.Media.EllipseGeometry(center, actualRadius, actualRadius);
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, backgroundGeometry);
 						break;
@@ -505,7 +505,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.CircularEclipseShade: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var eclipseGeometry = new System.Windows.Media.EllipseGeometry(actualSize, actualRadius, actualRadius);
+					var eclipseGeometry = new System.Windows.Media.EllipseGeometry(center, actualRadius, actualRadius);
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, eclipseGeometry);
 						break;
@@ -520,7 +520,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					actualRadius /= 2;
 					
 					// Create the shade circle
-					var circleGeometry = new System.Windows.Media.EllipseGeometry(new Point(actualSize.X, actualSize.Y - actualRadius), actualRadius, actualRadius);
+					var circleGeometry = new System.Windows.Media.EllipseGeometry(new Point(center.X, center.Y - actualRadius), actualRadius, actualRadius);
 					drawingContext.DrawGeometry(areaBrush, null, circleGeometry);
 
 					// Create the overlay brush
@@ -544,7 +544,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.CircularOrb: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var orbGeometry = new System.Windows.Media.EllipseGeometry(actualSize, actualRadius, actualRadius);
+					var orbGeometry = new System.Windows.Media.EllipseGeometry(center, actualRadius, actualRadius);
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, orbGeometry);
 						break;
@@ -568,7 +568,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.CircularSideGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var sideGeometry = new System.Windows.Media.EllipseGeometry(actualSize, actualRadius, actualRadius);
+					var sideGeometry = new System.Windows.Media.EllipseGeometry(center, actualRadius, actualRadius);
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, sideGeometry);
 						break;
@@ -601,7 +601,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.CircularTopGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var geometry = new System.Windows.Media.EllipseGeometry(actualSize, actualRadius, actualRadius);
+					var geometry = new System.Windows.Media.EllipseGeometry(center, actualRadius, actualRadius);
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, geometry);
 						break;
@@ -630,7 +630,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.FanSideGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var sectorGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, actualRadius));
+					var sectorGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, actualRadius));
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, sectorGeometry);
 						break;
@@ -659,7 +659,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.FanTopGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var sectorGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, actualRadius));
+					var sectorGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, actualRadius));
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, sectorGeometry);
 						break;
@@ -688,7 +688,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.SemicircularOrb: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, actualRadius));
+					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, actualRadius));
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, backgroundGeometry);
 						break;
@@ -712,7 +712,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.SemicircularSideGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, actualRadius));
+					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, actualRadius));
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, backgroundGeometry);
 						break;
@@ -741,7 +741,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularBackgroundType.SemicircularTopGradient: {
 					var actualRadius = outerRadius * BackgroundRadiusRatio;
-					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, actualRadius));
+					var backgroundGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, actualRadius));
 					if (!isBackgroundEffectEnabled) {
 						drawingContext.DrawGeometry(Background, null, backgroundGeometry);
 						break;
@@ -787,7 +787,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			if (CircularRimType.None == this.RimType) return;
 
 			// Get the basics
-			var actualSize = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
+			var center = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
 			var outerRadius = this.Radius.GetPixels(Math.Min(this.ActualWidth / 2, this.ActualHeight / 2));
 			var outerRim = outerRadius / 13;
 			var isRimEffectEnabled = false;
@@ -802,7 +802,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			switch (this.RimType) {
 				case CircularRimType.CircularGearRim: {
 					var gearThickness = 5d;
-					var rimGeometry = global::GeometryFactory.GetGeometry(new global::GearGeometry(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2), gearThickness, 12));
+					var rimGeometry = global::GeometryFactory.GetGeometry(new global::GearGeometry(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2), gearThickness, 12));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -810,7 +810,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 					// Render the base circle
 					var innerRadius = outerRadius - (gearThickness - 2);
-					var innerGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					var innerGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					System.Windows.Media.Brush rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, innerGeometry);
@@ -822,14 +822,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 					// Render the inner circle
 					innerRadius = outerRadius - (outerRim * 1.6);
-					innerGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					innerGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, innerGeometry);
 					break;
 				}
 				case CircularRimType.CircularMediumRim: {
-					var rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					var rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -842,18 +842,18 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					// Render
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.6);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularNoRimMediumGradient: {
-					var rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					var rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -868,7 +868,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					break;
 				}
 				case CircularRimType.CircularNoRimSideGradient: {
-					var rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					var rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -883,7 +883,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					break;
 				}
 				case CircularRimType.CircularThickRim: {
-					var rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					var rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -896,18 +896,18 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					// Render
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.8);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 1.2);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularThinRim: {
-					var rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					var rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -920,11 +920,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					// Render
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.4);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom, 1);
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 1.2);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
@@ -932,7 +932,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				}
 				case CircularRimType.ClippedRectangle: {
 					var thickness = outerRadius * 2 * 0.1;
-					System.Windows.Media.Geometry rimGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2), thickness, thickness, true));
+					System.Windows.Media.Geometry rimGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2), thickness, thickness, true));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -946,19 +946,19 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
-					rimGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness, true));
+					rimGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness, true));
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rimGeometry);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
-					rimGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					drawingContext.DrawGeometry(innerBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.FanRoundedRectangle: {
 					var thickness = outerRadius * 2 * 0.1;
-					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 2 / 3), thickness, thickness);
+					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 2 / 3), thickness, thickness);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rectangleGeometry);
 						break;
@@ -972,21 +972,21 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
-					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness);
+					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness);
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.6);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
 				}
 				case CircularRimType.FanClippedRectangle: {
 					var thickness = outerRadius * 2 * 0.07;
-					var rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 2 / 3), thickness, thickness, true));
+					var rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 2 / 3), thickness, thickness, true));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rectangleGeometry);
 						break;
@@ -1000,21 +1000,21 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.07;
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness, true));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness, true));
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.6);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
 				}
 				case CircularRimType.RoundedRectangle: {
 					var thickness = outerRadius * 2 * 0.1;
-					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2), thickness, thickness);
+					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2), thickness, thickness);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rectangleGeometry);
 						break;
@@ -1028,19 +1028,19 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
-					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness);
+					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness);
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
-					rectangleGeometry = new System.Windows.Media.EllipseGeometry(actualSize, outerRadius, outerRadius);
+					rectangleGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
-					rectangleGeometry = new System.Windows.Media.EllipseGeometry(actualSize, innerRadius, innerRadius);
+					rectangleGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
 				}
 				case CircularRimType.SemicircularClippedRectangle: {
 					var thickness = outerRadius * 2 * 0.07;
-					var rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 0.75), thickness, thickness, true));
+					var rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 0.75), thickness, thickness, true));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rectangleGeometry);
 						break;
@@ -1054,21 +1054,21 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.07;
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness, true));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness, true));
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 1);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
 				}
 				case CircularRimType.SemicircularRoundedRectangle: {
 					var thickness = outerRadius * 2 * 0.1;
-					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - outerRadius, actualSize.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 0.75), thickness, thickness);
+					System.Windows.Media.Geometry rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - outerRadius, center.Y - outerRadius, outerRadius * 2, outerRadius * 2 * 0.75), thickness, thickness);
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rectangleGeometry);
 						break;
@@ -1082,20 +1082,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
-					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(actualSize.X - innerRadius, actualSize.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness);
+					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness);
 					var innerBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 1);
-					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, innerRadius));
+					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
 				}
 				case CircularRimType.SemicircularThickRim: {
-					var rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, outerRadius));
+					var rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, outerRadius));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -1108,14 +1108,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 					// Create the inner rim
 					var innerRadius = outerRadius - (outerRim * 0.8);
-					rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, innerRadius));
+					rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
 					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
 					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.SemicircularThinRim: {
-					var rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(actualSize, outerRadius));
+					var rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, outerRadius));
 					if (!isRimEffectEnabled) {
 						drawingContext.DrawGeometry(RimBrush, null, rimGeometry);
 						break;
@@ -1134,14 +1134,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					if (geometry != null) {
 						var bounds = geometry.Bounds;
 
-						var leftOffset = actualSize.X - (bounds.Left + (bounds.Width / 2));
-						var topOffset = actualSize.Y - (bounds.Top + (bounds.Height / 2));
+						var leftOffset = center.X - (bounds.Left + (bounds.Width / 2));
+						var topOffset = center.Y - (bounds.Top + (bounds.Height / 2));
 						var scaleX = outerRadius * 2 / bounds.Width;
 						var scaleY = outerRadius * 2 / bounds.Height;
 
 						var transformGroup = new TransformGroup();
 						transformGroup.Children.Add(new TranslateTransform(leftOffset, topOffset));
-						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, actualSize.X, actualSize.Y));
+						transformGroup.Children.Add(new ScaleTransform(scaleX, scaleY, center.X, center.Y));
 						drawingContext.PushTransform(transformGroup);
 						
 						// Create the area brush
@@ -1165,7 +1165,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				case CircularRimType.CustomRimImage: {
 					var imageSource = this.RimImageSource;
 					if (imageSource != null) {
-						var imageDrawing = new System.Windows.Media.ImageDrawing(imageSource, new Rect(actualSize.X - (this.ActualWidth / 2), actualSize.Y - (this.ActualHeight / 2), this.ActualWidth, this.ActualHeight));
+						var imageDrawing = new System.Windows.Media.ImageDrawing(imageSource, new Rect(center.X - (this.ActualWidth / 2), center.Y - (this.ActualHeight / 2), this.ActualWidth, this.ActualHeight));
 						drawingContext.DrawDrawing(imageDrawing);
 					}
 					break;
