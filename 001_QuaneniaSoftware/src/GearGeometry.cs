@@ -56,7 +56,7 @@ internal class GearGeometry : GeometryFactory
 		Size outerSize = new Size(outerRadius, outerRadius);
 		Size innerSize = new Size(innerRadius, innerRadius);
 		Point center = new Point(rect.Left + rect.Width / 2d, rect.Top + rect.Height / 2d);
-		double step = 360d / (double)toothCount;
+		double step = 360d / toothCount;
 		// Starting half a step before 270 centres the first tooth on that angle.
 		double angle = 270d - step / 2d;
 		PathFigure figure = new PathFigure();

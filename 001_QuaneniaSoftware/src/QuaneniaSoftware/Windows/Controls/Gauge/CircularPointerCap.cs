@@ -13,15 +13,15 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge;
 [DesignTimeVisible(false)]
 public class CircularPointerCap : CircularPointerBase
 {
-	public static readonly DependencyProperty CanRotateProperty = DependencyProperty.Register("CanRotate", typeof(bool), typeof(CircularPointerCap), new FrameworkPropertyMetadata((object)false, FrameworkPropertyMetadataOptions.AffectsRender));
+	public static readonly DependencyProperty CanRotateProperty = DependencyProperty.Register("CanRotate", typeof(bool), typeof(CircularPointerCap), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender));
 
-	public static readonly DependencyProperty CapTypeProperty = DependencyProperty.Register("CapType", typeof(PointerCapType), typeof(CircularPointerCap), new FrameworkPropertyMetadata((object)PointerCapType.CircleConcave, FrameworkPropertyMetadataOptions.AffectsRender));
+	public static readonly DependencyProperty CapTypeProperty = DependencyProperty.Register("CapType", typeof(PointerCapType), typeof(CircularPointerCap), new FrameworkPropertyMetadata(PointerCapType.CircleConcave, FrameworkPropertyMetadataOptions.AffectsRender));
 
 	public static readonly DependencyProperty GeometryProperty = CircularPointerNeedle.GeometryProperty.AddOwner(typeof(CircularPointerCap));
 
 	public static readonly DependencyProperty ImageSourceProperty = CircularPointerNeedle.ImageSourceProperty.AddOwner(typeof(CircularPointerCap));
 
-	public static readonly DependencyProperty IsBackgroundEffectEnabledProperty = GaugeBase.IsBackgroundEffectEnabledProperty.AddOwner(typeof(CircularPointerCap), new FrameworkPropertyMetadata((object)true, FrameworkPropertyMetadataOptions.AffectsRender));
+	public static readonly DependencyProperty IsBackgroundEffectEnabledProperty = GaugeBase.IsBackgroundEffectEnabledProperty.AddOwner(typeof(CircularPointerCap), new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.AffectsRender));
 
 	public bool CanRotate
 	{
@@ -86,7 +86,7 @@ public class CircularPointerCap : CircularPointerBase
 	[SuppressMessage("Microsoft.Performance", "CA1810:InitializeReferenceTypeStaticFieldsInline")]
 	static CircularPointerCap()
 	{
-		PointerBase.PointerExtentProperty.OverrideMetadata(typeof(CircularPointerCap), new FrameworkPropertyMetadata((object)Unit.Pixel(20.0), FrameworkPropertyMetadataOptions.AffectsRender));
+		PointerBase.PointerExtentProperty.OverrideMetadata(typeof(CircularPointerCap), new FrameworkPropertyMetadata(Unit.Pixel(20.0), FrameworkPropertyMetadataOptions.AffectsRender));
 	}
 
 	protected override AutomationPeer OnCreateAutomationPeer()

@@ -90,8 +90,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 				// Calculate the largest value
 				double largest = double.MinValue;
 				foreach (double thisValue in values) {
-					double currentValue = (double)thisValue;
-					largest = Math.Max(currentValue, largest);
+					largest = Math.Max(thisValue, largest);
 				}
 
 				// Return the largest value

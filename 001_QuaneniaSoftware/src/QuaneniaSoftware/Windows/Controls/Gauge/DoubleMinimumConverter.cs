@@ -90,8 +90,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 				// Calculate the smallest value
 				double smallest = double.MaxValue;
 				foreach (double thisValue in values) {
-					double currentValue = (double)thisValue;
-					smallest = Math.Min(currentValue, smallest);
+					smallest = Math.Min(thisValue, smallest);
 				}
 
 				// Return the smallest value

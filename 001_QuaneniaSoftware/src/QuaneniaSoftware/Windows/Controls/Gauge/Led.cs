@@ -65,12 +65,12 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge {
 		/// <summary>
 		/// Identifies the <see cref="Led.LedOpacity"/> dependency property.
 		/// </summary>
-		protected static readonly DependencyProperty LedOpacityProperty = DependencyProperty.Register("LedOpacity", typeof(double), typeof(Led), new FrameworkPropertyMetadata(/* defaultValue */ (double)1.0, FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(ValidateOpacity));
+		protected static readonly DependencyProperty LedOpacityProperty = DependencyProperty.Register("LedOpacity", typeof(double), typeof(Led), new FrameworkPropertyMetadata(/* defaultValue */ 1.0, FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(ValidateOpacity));
 
 		/// <summary>
 		/// Identifies the <see cref="Led.LedRadiusRatio"/> dependency property.
 		/// </summary>
-		public static readonly DependencyProperty LedRadiusRatioProperty = DependencyProperty.Register("LedRadiusRatio", typeof(double), typeof(Led), new FrameworkPropertyMetadata(/* defaultValue */ (double)0.5, FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(ValidateRadiusRatio));
+		public static readonly DependencyProperty LedRadiusRatioProperty = DependencyProperty.Register("LedRadiusRatio", typeof(double), typeof(Led), new FrameworkPropertyMetadata(/* defaultValue */ 0.5, FrameworkPropertyMetadataOptions.AffectsRender), new ValidateValueCallback(ValidateRadiusRatio));
 
 		/// <summary>
 		/// Identifies the <see cref="Led.LedState"/> dependency property.

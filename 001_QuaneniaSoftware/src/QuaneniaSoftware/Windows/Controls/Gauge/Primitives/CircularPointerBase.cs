@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             DependencyProperty.Register("PointerDirection", 
             typeof(CircularPointerDirection), 
             typeof(CircularPointerBase), 
-                new FrameworkPropertyMetadata((object)CircularPointerDirection.Normal, FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(CircularPointerDirection.Normal, FrameworkPropertyMetadataOptions.AffectsRender));
                 
         /// <summary>
         /// Identifies the <see cref="ValueAngle"/> dependency property.
@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             DependencyProperty.Register("ValueAngle", 
             typeof(double), 
             typeof(CircularPointerBase), 
-                new FrameworkPropertyMetadata((object)0.0, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(CircularPointerBase.OnValueAnglePropertyValueChanged), 
+                new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(CircularPointerBase.OnValueAnglePropertyValueChanged), 
             new CoerceValueCallback(CircularPointerBase.CoerceValueAngle)));
 
         /// <summary>
@@ -248,9 +248,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// <preliminary />
         protected double Radius {
             get {
-				double radius;
-                radius = ((Unit) this.GetValue(CircularScale.RadiusProperty)).GetPixels(System.Math.Min(this.ActualWidth / 2.0, this.ActualHeight / 2.0));
-                return radius;
+                return ((Unit) this.GetValue(CircularScale.RadiusProperty)).GetPixels(System.Math.Min(this.ActualWidth / 2.0, this.ActualHeight / 2.0));
             }
         }
         

@@ -240,8 +240,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 									if (FlowDirection.RightToLeft == FlowDirection)
 										matrixTransform = new MatrixTransform(-1, 0, 0, 1, valueCenter.X * 2, 0);
 
-                                    FormattedText currentFormattedText = formattedText;
-                                    geometry = currentFormattedText.BuildGeometry(FlowDirection == FlowDirection.LeftToRight ? rect.TopLeft : rect.TopRight);
+                                    geometry = formattedText.BuildGeometry(FlowDirection == FlowDirection.LeftToRight ? rect.TopLeft : rect.TopRight);
                                     if (this.HasDropShadow)
                                         ShadowHelper.DrawShadow(drawingContext, geometry, 2, 2, angle + tickAngle, matrixTransform);
 

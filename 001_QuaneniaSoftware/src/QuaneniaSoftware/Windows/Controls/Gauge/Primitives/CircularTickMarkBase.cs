@@ -202,8 +202,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 				// Draw a Geometry at each point
 				foreach (double current in doubles) {
 					// Convert the point to an index and then to an angle
-					double doubleValue = (double)current;
-					double tickAngle = this.CalculateAngle(doubleValue);
+					double tickAngle = this.CalculateAngle(current);
 
 					// Rotate the ticks
 					drawingContext.PushTransform(new RotateTransform(tickAngle, center.X, center.Y));

@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			// The gap is one twenty-first of the height and is also the stroke thickness, so every
 			// segment scales with the character box. For example, a height of 42 gives a gap and
 			// pen width of 2.
-			double gap = (double)rect.Height / 21;
+			double gap = rect.Height / 21;
 			// Triangle caps add a point half the thickness past each end, giving segments pointed
 			// tips. The end insets below leave room for those tips so neighbouring segments do not
 			// touch.
@@ -156,9 +156,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				// The dot is 60% of the box width and starts 20% in, so it is centred
 				// horizontally. A width of 10 gives a dot of 6 starting 2 in from the left,
 				// resting on the bottom edge.
-				double dotWidth = (double)rect.Width * 0.6d;
+				double dotWidth = rect.Width * 0.6d;
 
-				double left = rect.Left + ((double)rect.Width * 0.2d);
+				double left = rect.Left + (rect.Width * 0.2d);
 				// Every Push must be matched by a Pop. The finally block keeps the stack balanced
 				// even if drawing throws, so later characters do not inherit this opacity.
 				drawingContext.PushOpacity(LedOpacity);
@@ -173,9 +173,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			}
 			else
 			if (c == ':') {
-				double dotWidth = (double)rect.Width * 0.6d;
+				double dotWidth = rect.Width * 0.6d;
 
-				double left = rect.Left + ((double)rect.Width * 0.2d);
+				double left = rect.Left + (rect.Width * 0.2d);
 				drawingContext.PushOpacity(LedOpacity);
 				try {
 					// The colon's dots are centred at a quarter and at three quarters of the

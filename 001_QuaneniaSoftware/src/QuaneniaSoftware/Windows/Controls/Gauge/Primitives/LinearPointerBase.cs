@@ -11,7 +11,7 @@ using System.Diagnostics.CodeAnalysis;
 namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 	[DesignTimeVisible(false)]
 	public abstract class LinearPointerBase : PointerBase {
-		protected static readonly DependencyProperty ValueExtentProperty = System.Windows.DependencyProperty.Register("ValueExtent", typeof(double), typeof(LinearPointerBase), new FrameworkPropertyMetadata((double)0d, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(OnValueExtentChanged)), new ValidateValueCallback(global::QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositive)); 
+		protected static readonly DependencyProperty ValueExtentProperty = System.Windows.DependencyProperty.Register("ValueExtent", typeof(double), typeof(LinearPointerBase), new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(OnValueExtentChanged)), new ValidateValueCallback(global::QuaneniaSoftware.Windows.Data.ValidationHelper.ValidateDoubleIsPositive)); 
 		private Storyboard storyboard;
 
 		/// <summary>
