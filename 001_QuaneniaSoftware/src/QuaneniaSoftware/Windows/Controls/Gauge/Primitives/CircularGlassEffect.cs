@@ -118,7 +118,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			base.OnRender(drawingContext);
 		}
 
-		new protected Unit Radius {
+		protected Unit Radius {
 			get { return (Unit)this.GetValue(CircularGaugeBase.RadiusProperty); }
 		}
 	}
