@@ -21,7 +21,7 @@ internal class OctagonShape : GeometryFactory
 		// For a point at atan(1/3) on the circle, the circle passes through the octagon vertices,
 		// since each vertex lies one third along from a corner. For example, radius 10 gives a
 		// side of about 18.97.
-		Point p = AlgorithmHelper.GetPointOnCircle(new Point(0, 0), radius, Math.Atan(1 / 3d) * 180 / Math.PI);
+		Point p = AlgorithmHelper.GetPointOnCircle(new Point(0, 0), radius, Math.Atan(1 / 3d) * AlgorithmHelper.RadiansToDegrees);
 		// Only p.X is used for both the width and the height, so the bounds are always square.
 		this.Bounds = new Rect(center.X - p.X, center.Y - p.X, p.X * 2d, p.X * 2d);
 	}
