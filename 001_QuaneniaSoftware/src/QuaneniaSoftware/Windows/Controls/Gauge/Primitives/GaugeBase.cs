@@ -159,41 +159,41 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 
 		private static void OriginProperty_Changed(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
 		{
-			UIElement UIElement = (UIElement)dependencyObject;
-			if (UIElement == null)
+			UIElement element = (UIElement)dependencyObject;
+			if (element == null)
 				return;
 
-			GaugeBase GaugeBase = VisualTreeHelperExtended.GetAncestor(UIElement, typeof(GaugeBase)) as GaugeBase;
-			if (GaugeBase == null)
+			GaugeBase gauge = VisualTreeHelperExtended.GetAncestor(element, typeof(GaugeBase)) as GaugeBase;
+			if (gauge == null)
 				return;
 
-			GaugeBase.InvalidateMeasure();
+			gauge.InvalidateMeasure();
 		}
 
 		private static void XProperty_Changed(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
 		{
-			UIElement UIElement = (UIElement)dependencyObject;
-			if (UIElement == null)
+			UIElement element = (UIElement)dependencyObject;
+			if (element == null)
 				return;
 
-			GaugeBase GaugeBase = VisualTreeHelperExtended.GetAncestor(UIElement, typeof(GaugeBase)) as GaugeBase;
-			if (GaugeBase == null)
+			GaugeBase gauge = VisualTreeHelperExtended.GetAncestor(element, typeof(GaugeBase)) as GaugeBase;
+			if (gauge == null)
 				return;
 
-			GaugeBase.InvalidateMeasure();
+			gauge.InvalidateMeasure();
 		}
 
 		private static void YProperty_Changed(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
 		{
-			UIElement UIElement = (UIElement)dependencyObject;
-			if (UIElement == null)
+			UIElement element = (UIElement)dependencyObject;
+			if (element == null)
 				return;
 
-			GaugeBase GaugeBase = VisualTreeHelperExtended.GetAncestor(UIElement, typeof(GaugeBase)) as GaugeBase;
-			if (GaugeBase == null)
+			GaugeBase gauge = VisualTreeHelperExtended.GetAncestor(element, typeof(GaugeBase)) as GaugeBase;
+			if (gauge == null)
 				return;
 
-			GaugeBase.InvalidateMeasure();
+			gauge.InvalidateMeasure();
 		}
 
 		/// <summary>
@@ -542,8 +542,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives
 
 			RenderTargetBitmap bmp = new RenderTargetBitmap((Int32)(this.ActualWidth * dpiX / 96), (Int32)(this.ActualHeight * dpiY / 96), dpiX, dpiY, PixelFormats.Pbgra32);
 
-			UIElement objParentUIIElement = VisualTreeHelperExtended.GetAncestor(this, typeof(UIElement)) as UIElement;
-			if (objParentUIIElement == null)
+			UIElement parentElement = VisualTreeHelperExtended.GetAncestor(this, typeof(UIElement)) as UIElement;
+			if (parentElement == null)
 			{
 				bmp.Render(this);
 			}
