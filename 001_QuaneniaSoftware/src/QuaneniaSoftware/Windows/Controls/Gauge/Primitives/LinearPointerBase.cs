@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		protected double CalculateValue(double extent) {
 			double minimum = this.Minimum;
 			double maximum = this.Maximum;
-			double height = this.ScaleBarExtent;
+			double barExtent = this.ScaleBarExtent;
 			
 			// Return the min/max value if no value line can be drawn
 			if (minimum == maximum)
@@ -99,14 +99,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 
 			bool isLogarithmic = this.IsLogarithmic;
 			double logBase = this.LogarithmicBase;
-			double factor = (maximum - minimum) / height;
+			double factor = (maximum - minimum) / barExtent;
 			if (isLogarithmic) {
 				// Generate a logarithmic interval within the scale bar
 				if (minimum == 0d) {
-					factor = System.Math.Log(maximum, logBase) / height;
+					factor = System.Math.Log(maximum, logBase) / barExtent;
 				}
 				else {
-					factor = (System.Math.Log(maximum, logBase) - System.Math.Log(minimum, logBase)) / height;
+					factor = (System.Math.Log(maximum, logBase) - System.Math.Log(minimum, logBase)) / barExtent;
 					minimum = System.Math.Log(minimum, logBase);
 				}
 				maximum = System.Math.Log(maximum, logBase);
@@ -114,7 +114,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 			
 			double value;
 			if (this.IsReversed) {
-				value = (height - extent) * factor + minimum;
+				value = (barExtent - extent) * factor + minimum;
 			}
 			else {
 				value = (extent * factor) + minimum;
@@ -137,11 +137,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 		protected double CalculateExtent(double value) {
 			double minimum = this.Minimum;
 			double maximum = this.Maximum;
-			double height = this.ScaleBarExtent;
+			double barExtent = this.ScaleBarExtent;
 			
 			// Return the start/end offset if no value line can be drawn
 			if (minimum == maximum)
-				return this.IsReversed ? height : 0d;
+				return this.IsReversed ? barExtent : 0d;
 
 			// Keep the value within the range
 			if (value < minimum)
@@ -156,17 +156,17 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				double extent = 0d;
 				if (value != 0d) {
 					if (minimum != 0d)
-						extent = height * (Math.Log(value, logBase) - Math.Log(minimum, logBase)) / (Math.Log(maximum, logBase) - Math.Log(minimum, logBase));
+						extent = barExtent * (Math.Log(value, logBase) - Math.Log(minimum, logBase)) / (Math.Log(maximum, logBase) - Math.Log(minimum, logBase));
 					else
-						extent = height * Math.Log(value, logBase) / Math.Log(maximum, logBase);
+						extent = barExtent * Math.Log(value, logBase) / Math.Log(maximum, logBase);
 				}
 				
 				return this.IsReversed 
-					? height - extent
+					? barExtent - extent
 					: extent;
 			}
 			else {
-				factor = height / (maximum - minimum);
+				factor = barExtent / (maximum - minimum);
 
 				return this.IsReversed 
 					? (maximum - value) * factor
@@ -254,9 +254,9 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 				if (minimumMs > maximumMs)
 					minimumMs = maximumMs;
 
-				double height = this.ScaleBarExtent;
-				if ((maximumMs != 0d) && (height != 0d)) {
-					double durationMs = minimumMs + (maximumMs - minimumMs) * (Math.Abs(to - from) / height);
+				double barExtent = this.ScaleBarExtent;
+				if ((maximumMs != 0d) && (barExtent != 0d)) {
+					double durationMs = minimumMs + (maximumMs - minimumMs) * (Math.Abs(to - from) / barExtent);
 					Duration duration = new Duration(TimeSpan.FromMilliseconds(durationMs));
 
 					// Set up the new animation timeline
