@@ -22,8 +22,8 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
         /// lower right, 6 bottom, 7 middle. Any other number leaves start and stop at the origin
         /// and draws a zero-length line.
         /// </summary>
-        private static void DrawElement(DrawingContext drawingContext, Rect element, Brush brush, int pattern) {
-            double halfheight = element.Top + element.Height / 2;
+        private static void DrawElement(DrawingContext drawingContext, Rect element, Brush brush, int segmentNumber) {
+            double middleY = element.Top + element.Height / 2;
             // Stroke width is tied to height alone, so a 42-high cell gives a 2-wide stroke
             // whatever its width.
             double strokeSize = element.Height / 21;
@@ -34,7 +34,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
             pen.Thickness = strokeSize;
             Point start = new Point(0,0);
             Point stop = new Point(0,0);
-	        switch (pattern) {
+	        switch (segmentNumber) {
                 case 1:
                     // Horizontal segments are inset by one and a half strokes at each end and
                     // vertical ones by one stroke from the middle, leaving gaps so neighbouring
@@ -50,23 +50,23 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
                     start.X = element.Left + strokeSize * 0.5;
                     start.Y = element.Top + strokeSize * 1.5;
                     stop.X = start.X;
-                    stop.Y = halfheight - strokeSize;
+                    stop.Y = middleY - strokeSize;
                     break;
                 case 3:
                     start.X = element.Right - strokeSize * 0.5;
                     start.Y = element.Top + strokeSize * 1.5;
                     stop.X = start.X;
-                    stop.Y = halfheight - strokeSize;
+                    stop.Y = middleY - strokeSize;
                     break;
                 case 4:
                     start.X = element.Left + strokeSize * 0.5;
-                    start.Y = halfheight + strokeSize;
+                    start.Y = middleY + strokeSize;
                     stop.X = start.X;
                     stop.Y = element.Bottom - strokeSize * 1.5;
                     break;
                 case 5:
                     start.X = element.Right - strokeSize * 0.5;
-                    start.Y = halfheight + strokeSize;
+                    start.Y = middleY + strokeSize;
                     stop.X = start.X;
                     stop.Y = element.Bottom - strokeSize * 1.5;
                     break;
@@ -78,7 +78,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
                     break;
                 case 7:
                     start.X = element.Left + strokeSize * 1.5;
-                    start.Y = halfheight;
+                    start.Y = middleY;
                     stop.X = element.Right - strokeSize * 1.5;
                     stop.Y = start.Y;
                     break;
