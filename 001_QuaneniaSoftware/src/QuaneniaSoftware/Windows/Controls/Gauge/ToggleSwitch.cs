@@ -558,22 +558,22 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 					Brush capShaftBrush = ShaftBrush;
 					SolidColorBrush capShaftSolidColor = capShaftBrush as SolidColorBrush;
 					if (IsSwitchEffectEnabled && capShaftSolidColor != null) {
-						LinearGradientBrush capShaftBrush2 = new LinearGradientBrush();
-						capShaftBrush2.StartPoint = new Point(0, 1);
-						capShaftBrush2.EndPoint = new Point(1, 1);
+						LinearGradientBrush capShaftGradientBrush = new LinearGradientBrush();
+						capShaftGradientBrush.StartPoint = new Point(0, 1);
+						capShaftGradientBrush.EndPoint = new Point(1, 1);
 						if (offset > 0) {
-							capShaftBrush2.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 0));
-							capShaftBrush2.GradientStops.Add(new GradientStop(Colors.White, 0.333));
-							capShaftBrush2.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 1));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 0));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(Colors.White, 0.333));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 1));
 						}
 						else {
-							capShaftBrush2.GradientStops.Add(new GradientStop(Colors.White, 0));
-							capShaftBrush2.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 0.3));
-							capShaftBrush2.GradientStops.Add(new GradientStop(ColorHelper.ScaleColor(capShaftSolidColor.Color, 2f), 1));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(Colors.White, 0));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(capShaftSolidColor.Color, 0.3));
+							capShaftGradientBrush.GradientStops.Add(new GradientStop(ColorHelper.ScaleColor(capShaftSolidColor.Color, 2f), 1));
 						}
-						if (capShaftBrush2.CanFreeze)
-							capShaftBrush2.Freeze();
-						capShaftBrush = capShaftBrush2;
+						if (capShaftGradientBrush.CanFreeze)
+							capShaftGradientBrush.Freeze();
+						capShaftBrush = capShaftGradientBrush;
 					}
 					drawingContext.DrawGeometry(capShaftBrush, null, new PathGeometry(new[] {capFigure}));
 				}
@@ -631,14 +631,14 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge
 					SolidColorBrush capShaftSolidColor = capShaftBrush as SolidColorBrush;
 					if (IsSwitchEffectEnabled && capShaftSolidColor != null)
 					{
-						LinearGradientBrush capShaftBrush2 = new LinearGradientBrush();
-						capShaftBrush2.StartPoint = new Point(-0.188, 0.985);
-						capShaftBrush2.EndPoint = new Point(1.23, 0.833);
-						capShaftBrush2.GradientStops.Add(new GradientStop(ColorHelper.ScaleColor(capShaftSolidColor.Color, 2f), 0.491));
-						capShaftBrush2.GradientStops.Add(new GradientStop(ColorHelper.AdjustColor(capShaftSolidColor.Color, 2f), 0));
-						if (capShaftBrush2.CanFreeze)
-							capShaftBrush2.Freeze();
-						capShaftBrush = capShaftBrush2;
+						LinearGradientBrush capShaftGradientBrush = new LinearGradientBrush();
+						capShaftGradientBrush.StartPoint = new Point(-0.188, 0.985);
+						capShaftGradientBrush.EndPoint = new Point(1.23, 0.833);
+						capShaftGradientBrush.GradientStops.Add(new GradientStop(ColorHelper.ScaleColor(capShaftSolidColor.Color, 2f), 0.491));
+						capShaftGradientBrush.GradientStops.Add(new GradientStop(ColorHelper.AdjustColor(capShaftSolidColor.Color, 2f), 0));
+						if (capShaftGradientBrush.CanFreeze)
+							capShaftGradientBrush.Freeze();
+						capShaftBrush = capShaftGradientBrush;
 					}
 					drawingContext.DrawGeometry(capShaftBrush, null, new PathGeometry(new [] { capFigure }));
 				}

@@ -811,21 +811,21 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					// Render the base circle
 					var innerRadius = outerRadius - (gearThickness - 2);
 					var innerGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					System.Windows.Media.Brush rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, innerGeometry);
+					System.Windows.Media.Brush rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, innerGeometry);
 
 					// Render the gear
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, new System.Windows.Media.Pen(new System.Windows.Media.SolidColorBrush(rimColor), 1), rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, new System.Windows.Media.Pen(new System.Windows.Media.SolidColorBrush(rimColor), 1), rimGeometry);
 
 					// Render the inner circle
 					innerRadius = outerRadius - (outerRim * 1.6);
 					innerGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, innerGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, innerGeometry);
 					break;
 				}
 				case CircularRimType.CircularMediumRim: {
@@ -836,20 +836,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					System.Windows.Media.Brush rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					System.Windows.Media.Brush rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.6);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularNoRimMediumGradient: {
@@ -860,11 +860,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 5f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopToBottom, 1);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 5f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopToBottom, 1);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 						
 					// Create the area brush
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularNoRimSideGradient: {
@@ -875,11 +875,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 
 					// Create the rim brushes
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 						
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularThickRim: {
@@ -890,20 +890,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 
 					// Create the rim brushes
-					System.Windows.Media.Brush rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					System.Windows.Media.Brush rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 						
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.8);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 1.2);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CircularThinRim: {
@@ -914,20 +914,20 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 
 					// Create the rim brushes
-					System.Windows.Media.Brush rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					System.Windows.Media.Brush rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 4f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.4);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom, 1);
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopToBottom, 1);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					innerRadius = outerRadius - (outerRim * 1.2);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 2f), ColorHelper.AdjustColor(rimColor, 1f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.ClippedRectangle: {
@@ -939,11 +939,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
 					rimGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness, true));
@@ -951,7 +951,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rimGeometry);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					rimGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					drawingContext.DrawGeometry(innerBrush, null, rimGeometry);
 					break;
@@ -965,11 +965,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
 					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness);
@@ -978,7 +978,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.6);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
@@ -993,11 +993,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.07;
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 2 / 3), thickness, thickness, true));
@@ -1006,7 +1006,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.6);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialSector(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
@@ -1021,11 +1021,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 0f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Create the area brush
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
 					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2), thickness, thickness);
@@ -1033,7 +1033,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					if (innerBrush.CanFreeze) innerBrush.Freeze();
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					rectangleGeometry = new System.Windows.Media.EllipseGeometry(center, outerRadius, outerRadius);
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					rectangleGeometry = new System.Windows.Media.EllipseGeometry(center, innerRadius, innerRadius);
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					break;
@@ -1047,11 +1047,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 						
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.07;
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RoundedRectangleShape(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness, true));
@@ -1060,7 +1060,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 1);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
@@ -1075,11 +1075,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 						
 					// Create the area brush
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					var innerRadius = outerRadius - (outerRim * 0.2);
 					thickness = innerRadius * 2 * 0.1;
 					rectangleGeometry = new System.Windows.Media.RectangleGeometry(new Rect(center.X - innerRadius, center.Y - innerRadius, innerRadius * 2, innerRadius * 2 * 0.75), thickness, thickness);
@@ -1088,7 +1088,7 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 0.8);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
-					drawingContext.DrawGeometry(rimBrush2, null, rectangleGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rectangleGeometry);
 					innerRadius = outerRadius - (outerRim * 1);
 					rectangleGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
 					drawingContext.DrawGeometry(innerBrush, null, rectangleGeometry);
@@ -1102,16 +1102,16 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 					
 					// Create the area background brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 
 					// Create the inner rim
 					var innerRadius = outerRadius - (outerRim * 0.8);
 					rimGeometry = global::GeometryFactory.GetGeometry(new global::RadialArc(center, innerRadius));
-					rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.BottomLeftToTopRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.SemicircularThinRim: {
@@ -1122,11 +1122,11 @@ namespace QuaneniaSoftware.Windows.Controls.Gauge.Primitives {
 					}
 
 					// Create the area brush
-					var rimBrush2 = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
-					if (rimBrush2.CanFreeze) rimBrush2.Freeze();
+					var rimGradientBrush = LinearGradientBrushExtension.CreateBrush(ColorHelper.ScaleColor(rimColor, 3f), ColorHelper.AdjustColor(rimColor, 2f), LinearGradientType.TopLeftToBottomRight);
+					if (rimGradientBrush.CanFreeze) rimGradientBrush.Freeze();
 							
 					// Render
-					drawingContext.DrawGeometry(rimBrush2, null, rimGeometry);
+					drawingContext.DrawGeometry(rimGradientBrush, null, rimGeometry);
 					break;
 				}
 				case CircularRimType.CustomRimGeometry: {
